@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GenerateRandomChars : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using SimpleJSON;
+
+public static class RandomJSON {
+	public static JSONNode RandomNode(this JSONNode node){
+		Randomizer<int> r = new Randomizer<int>();
+		for(int i = 0; i < node.Count; i++){
+			r.Add(i, node[i]["Chance"].AsInt);
+		}
+
+		int chosenOption = r.Result();
+		JSONClass J = node[chosenOption].AsObject;
+
+		return J;
+	}
+
+	public static string RandomItem(string type){
+		TextAsset itemList = Resources.Load("Items/ItemList") as TextAsset;
+		JSONNode N = JSON.Parse(itemList.text);
+
+		int i = Random.Range(0, N[type].Count);
+
+		return N[type][i].Value;
+	}
+}

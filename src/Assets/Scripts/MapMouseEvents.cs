@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MapMouseEvents : MonoBehaviour
+{
+    void OnMouseDown()
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UniqueCrisisCard : MonoBehaviour
+{
+    public Image illustration;
+    public Text name;
+}
