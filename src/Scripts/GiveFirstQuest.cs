@@ -24,7 +24,7 @@ public class GiveFirstQuest : MonoBehaviour {
 
 		yield return new WaitForSeconds(0.5f);
 
-		NotificationText.Show("Notification/NewProject");
+		NotificationText.Show("Notification/NewProject", Color.white, 75);
         
         var seq = DOTween.Sequence();
 		seq.SetId("skippable");

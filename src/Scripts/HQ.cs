@@ -160,6 +160,21 @@ public class HQ : MonoBehaviour {
     public static List<Development> developments = new List<Development>();
 
     public static List<DevelopmentCard> boonDeck = new List<DevelopmentCard>();
+    public static List<Crisis> deferredCrises = new List<Crisis>();
+    public static List<CrisisCard> crisisDeck = new List<CrisisCard>();
+    public static List<CrisisCard> scoutedCrisis = new List<CrisisCard>();
+    public static int scouting;
+    public Transform crisisParent;
+
+    public Tween MoveHQ(float duration) {
+        return transform.DOMove(location.transform.position, duration);
+    }
+
+    public static System.Collections.IEnumerator CorruptionDeckPhase(CrisisCard card) {
+        crisisDeck.Add(card);
+        yield break;
+    }
+
     public void UpdateModels () {
         for (int i = 0; i < hqModels.Count; i++) {
             if (GameProgress.HQLevel == i) {

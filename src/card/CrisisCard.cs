@@ -6,6 +6,14 @@ public class CrisisCard : ActionCard
 {
 	public Crisis data;
 	public Text negativeAmountText;
+	public bool IntshowProjectCountdown;
+
+	public static System.Collections.IEnumerator HandleCrisis(CrisisCard card)
+	{
+		MapGenerator.locations.ForEach(l => l.crises.Remove(card.data));
+		Destroy(card.gameObject);
+		yield break;
+	}
 
 	public void Init(Crisis crisis)
 	{

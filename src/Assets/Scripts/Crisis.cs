@@ -21,6 +21,7 @@ public class Crisis
 	}
 	
 	public string name { get; set; }
+	public string title { get { return name; } }
 	public string lossType { get; set; }
 	public int lossAmount { get; set; }
 	public int move { get; set; }
@@ -105,5 +106,15 @@ public class Crisis
 		{
 			c.MoveToPartyLocation();
 		}
+	}
+
+	public void MoveToPartyLocation()
+	{
+		foreach(Location l in MapGenerator.locations)
+		{
+			l.crises.Remove(this);
+		}
+
+		LocationMouseEvents.currentLocation.crises.Add(this);
 	}
 }

@@ -92,7 +92,7 @@ public partial class DieRollView : MonoBehaviour
                                 yield return helpPointCenter.DOLocalMoveY(helpPointCenter.localPosition.y + 300, cardTweenTime).WaitForCompletion();
                                 yield return StartCoroutine(DestroyRandomItem(card));
                                 yield return helpPointCenter.DOLocalMoveY(helpPointCenter.localPosition.y - 300, cardTweenTime).WaitForCompletion();
-                                ArrangeCharactersOnBottom(marginMultiplier: 7);
+                                ArrangeCharactersOnBottom(7);
                             }
                         }
                         UI.instance.ToggleSidePanel();

@@ -18,6 +18,11 @@ public class LocationMouseEvents : MonoBehaviour
 
     public static Location currentLocation;
 
+    public static void GoToHQ()
+    {
+        MarkerMovement.instance.SetToLocation(HQ.location);
+    }
+
     void OnMouseUpAsButton()
     {
         if (!clickable) return;

@@ -91,4 +91,12 @@ public class Threat {
 			t.MoveToPartyLocation();
 		}
 	}
+
+	public void MoveToPartyLocation(){
+		foreach(Location l in MapGenerator.locations){
+			l.threats.Remove(this);
+		}
+
+		LocationMouseEvents.currentLocation.threats.Add(this);
+	}
 }

@@ -64,6 +64,8 @@ public class UI : MonoBehaviour
     public RectTransform devOdds;
     public RectTransform crisisOdds;
     public RectTransform spinnerPanel;
+    public Button rollDiceButton;
+    public GameObject uniqueCrisisPaper;
 
 	public ObjectiveInspector oi;
 	public Settings settings;
@@ -185,6 +187,17 @@ public class UI : MonoBehaviour
             developmentText.text = ((int)GameProgress.developmentChance).ToString() + "%";
             crisisText.text = ((int)GameProgress.crisisChance).ToString() + "%";
         }
+    }
+
+    public void SwitchToFullScreenMapView(bool enabled)
+    {
+        mapView.SetActive(enabled);
+        Enable3DObjects(enabled);
+    }
+
+    public void showElementsInFullscreenMapView(bool enabled)
+    {
+        EnableCornerInfoPanel(enabled);
     }
 
     public void EnableMapControl(bool enabled)

@@ -195,10 +195,10 @@ public partial class DieRollView : MonoBehaviour
 
         yield return UI.instance.CloseFullscreenPanel().WaitForCompletion();
 
-        yield return StartCoroutine(ProcessCrisisCards());
+        yield return StartCoroutine(CrisisCountdown());
 
         // Draw new crisis
-        yield return StartCoroutine(DrawNewCrisis());
+        yield return StartCoroutine(GenerateCrisis());
     }
 
     IEnumerator ShowHQLevelUp()
@@ -251,6 +251,16 @@ public partial class DieRollView : MonoBehaviour
 
         hq.SupplyCharacters += chars;
         hq.SupplyFood += foodCards;
+
+        foreach (Card c in searchedCards)
+        {
+            if (c is FoodCard) hq.SupplyFood += (c as FoodCard).FoodAmount;
+            else if (c is BookCard) hq.SupplyBooks++;
+            else if (c is ItemCard) hq.SupplyItems++;
+            else if (c is CharacterCard) hq.SupplyCharacters++;
+            Destroy(c.gameObject);
+        }
+        searchedCards.Clear();
 
         yield return hq.IncreaseHQPopulationAnimation(pop).WaitForCompletion();
 
@@ -594,6 +604,11 @@ public partial class DieRollView : MonoBehaviour
 
             }
         }
+    }
+
+    IEnumerator AnimateBackgroundCombining(float combining)
+    {
+        yield return background.material.DOFloat(combining, "_Combining", cardTweenTime).WaitForCompletion();
     }
 
     GameObject CreateUniqueCrisisPaper(string name, string description, string explanation, Transform parent)

@@ -491,5 +491,111 @@ public partial class DieRollView : MonoBehaviour
         yield return null;
     }
 
+    private IEnumerator ProcessActionCards()
+    {
+        var location = LocationMouseEvents.currentLocation;
+
+        foreach (var card in actionCards.OrderBy(c => c is ThreatCard).ToList())
+        {
+            var dieCard = card as DieCard;
+            if (card is ThreatCard)
+            {
+                yield return StartCoroutine(card.ShowCard());
+                for (int i = 0; i < (card as ThreatCard).data.injuries; i++)
+                    yield return StartCoroutine(AssignInjury(card.transform.position, helpPointCenter));
+                HideCharacters();
+                continue;
+            }
+            if (!dieCard.Activated)
+                continue;
+
+            if (card is SearchCard)
+            {
+                var search = location.searches.FirstOrDefault(s => s.inputs.SequenceEqual(dieCard.inputs));
+                var weights = SimpleJSON.JSON.Parse((Resources.Load("LocationContents/" + location.LocationText) as TextAsset).text)["Explore"];
+
+                foreach (var output in dieCard.outputs)
+                {
+                    var finds = new Randomizer<string>();
+                    foreach (var find in new[] { "Book", "Character", "Food", "Item" })
+                        finds.Add(find, weights[find].AsInt);
+                    finds.Add("Nothing", Mathf.RoundToInt(weights["Nothing"].AsInt * (1 + GameProgress.season * GameProgress.explorationSeasonEffect / 100f)));
+                    var found = finds.Result();
+
+                    Threat threat = null;
+                    if (Chance.Check(location.threatChance))
+                        location.threats.Add(threat = new Threat());
+
+                    var searchRemoved = search != null && Chance.Check(location.removeSearchChance);
+                    if (searchRemoved)
+                    {
+                        location.searches.Remove(search);
+                        search = null;
+                    }
+                    location.removeSearchChance += location.removeSearchIncrease;
+
+                    var exploreCard = Card.InstantiateCard(emptyPrefab, Vector3.zero, helpPointCenter) as ExploreCard;
+                    exploreCard.Init(threat, searchRemoved, found);
+                    yield return StartCoroutine(exploreCard.ShowCard());
+                    if (threat != null)
+                        yield return StartCoroutine(exploreCard.AnimateTag(exploreCard.tagThreatAdded));
+                    if (searchRemoved)
+                        yield return StartCoroutine(exploreCard.AnimateTag(exploreCard.tagSearchRemoved));
+                    yield return exploreCard.transform.DOScale(Vector3.zero, cardTweenTime).WaitForCompletion();
+
+                    switch (found)
+                    {
+                        case "Food":
+                            yield return StartCoroutine(GiveFoodCard(hq.FoodPerFoodCard, true, exploreCard.transform));
+                            break;
+                        case "Book":
+                            yield return StartCoroutine(GiveNewItem("Book", exploreCard.transform));
+                            break;
+                        case "Item":
+                            var itemTypes = new Randomizer<string>();
+                            foreach (var type in new[] { "Tool", "Weapon", "Survival", "Education" })
+                                itemTypes.Add(type);
+                            yield return StartCoroutine(GiveNewItem(itemTypes.Result(), exploreCard.transform));
+                            break;
+                        case "Character":
+                            yield return StartCoroutine(GiveNewCharacter(CharacterGenerator.skillChance, exploreCard.transform));
+                            break;
+                    }
+
+                    Destroy(exploreCard.gameObject);
+                    helpPointCenter.DOLocalMove(Vector3.zero, cardTweenTime);
+                    HideCharacters();
+                }
+            }
+            else if (card is BookCard)
+            {
+                var bookCard = card as BookCard;
+                bookCard.data.countdown -= 1;
+                yield return StartCoroutine(bookCard.ReduceCountdown());
+                if (bookCard.data.countdown <= 0)
+                    yield return StartCoroutine(LearnSkillAnimation(bookCard));
+            }
+            else if (card is InjuryCard)
+            {
+                var injuryCard = card as InjuryCard;
+                injuryCard.data.countdown -= 1;
+                yield return StartCoroutine(injuryCard.ReduceCountdown());
+                if (injuryCard.data.countdown <= 0)
+                {
+                    injuryCard.owner.data.injury = null;
+                    Destroy(injuryCard.owner.inventory.GetComponentInChildren<InjuryCard>().gameObject);
+                }
+            }
+            else if (card is CrisisCard)
+            {
+                GameProgress.CrisisSuccess();
+                MapGenerator.locations.ForEach(l => l.crises.Remove((card as CrisisCard).data));
+            }
+
+            if (card)
+                yield return card.transform.DOScale(Vector3.zero, cardTweenTime).WaitForCompletion();
+        }
+    }
+
     #endregion
 }

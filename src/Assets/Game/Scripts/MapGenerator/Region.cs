@@ -106,10 +106,10 @@ public class Region : MonoBehaviour
             if (dist < mindist || dist2 < mindist || dist3 < mindist || dist4 < mindist)
                 continue;
 
-            Vector2 fromPosition = new Vector2(from.transform.position.x, from.transform.position.z);
-            Vector2 toPosition = new Vector2(to.transform.position.x, to.transform.position.z);
-            Vector2 linePoint1 = new Vector2(line.start.x, line.start.z);
-            Vector2 linePoint2 = new Vector2(line.end.x, line.end.z);
+            Vector2 fromPosition = new Vector2(from.transform.position.x, from.transform.position.y);
+            Vector2 toPosition = new Vector2(to.transform.position.x, to.transform.position.y);
+            Vector2 linePoint1 = new Vector2(line.start.x, line.start.y);
+            Vector2 linePoint2 = new Vector2(line.end.x, line.end.y);
             if (MapGenerator.LineSegmentIntersection(fromPosition, toPosition, linePoint1, linePoint2))
             {
                 //We have a problem

@@ -71,7 +71,7 @@ public partial class DieRollView : MonoBehaviour
                     yield return new WaitForSeconds(0.5f);
                     SidePanels panel;
                     if (questLine == 1)
-                        panel = SidePanels.questPanel;
+                        panel = SidePanels.primaryQuestPanel;
                     else
                         panel = SidePanels.secondaryQuestPanel;
 

@@ -1,0 +1,288 @@
+// Building blocks for the scenes that Unity would load from scene and prefab files.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static class SceneKit
+{
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	// A new GameObject under parent (null: scene root) holding the given components.
+	public static GameObject Obj(string name, Transform parent, params Type[] components)
+	{
+		var go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent, false);
+		foreach (var t in components) Need(go, t);
+		return go;
+	}
+
+	// A new child holding component T.
+	public static T Add<T>(string name, Transform parent) where T : Component
+	{
+		return (T)Need(Obj(name, parent), typeof(T));
+	}
+
+	// An inactive root: objects built under it wake when it is activated; prefabs kept under it never wake.
+	public static Transform Root(string name)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		return go.transform;
+	}
+
+	internal static readonly HashSet<Transform> holders = new HashSet<Transform>();
+	// The inactive root under which a scene keeps its prefabs (never activated; copies wake where they are put).
+	public static Transform Holder()
+	{
+		var h = Root("Prefabs");
+		holders.Add(h);
+		return h;
+	}
+
+	public static Component Need(GameObject go, Type t)
+	{
+		if (t == typeof(Transform) || t == typeof(GameObject)) return go.transform;
+		return go.GetComponent(t) ?? go.AddComponent(t);
+	}
+
+	public static Sprite Sprite(string name)
+	{
+		return new Sprite { name = name };
+	}
+
+	public static AudioClip Clip(string name)
+	{
+		return new AudioClip { name = name, length = 60f };
+	}
+
+	static AudioMixer mixer;
+	// The project's one mixer asset, shared by every scene.
+	public static AudioMixer Mixer => mixer ??= new AudioMixer { name = "Mixer" };
+
+	// The sprite atlas as the artists named it: dice faces and card icons, survivor portraits, achievements,
+	// and an illustration for every name the shipped data gives (items, locations, crises...).
+	public static SpriteManager Sprites(Transform parent)
+	{
+		string[] faces = { "Food", "Empty", "Life", "Learning", "Production", "Combat" };
+		var names = new List<string> { "LocationFrameHQ", "Tutorial_Highlight", "Tutorial_Tap", "Tutorial_SwipeLeft", "Tutorial_SwipeRight" };
+		names.AddRange(Enum.GetNames(typeof(AchievementID)));
+		for (int i = 1; i <= 8; i++) { names.Add("Character_Male_" + i); names.Add("Character_Female_" + i); }
+		foreach (var f in faces.Concat(new[] { "Countdown", "Population", "Item", "Character", "Book", "Reroll", "RandomItem", "Nothing", "Threat", "Skill", "Injury", "Crisis", "Hardship", "Development", "Movement", "PartySize", "SkilledCharacters", "Tool", "Weapon", "Survival", "Education" }))
+			foreach (var p in new[] { "", "Spend", "Hold", "Use", "Roll", "One" })
+				names.Add("Icon_" + p + f + (p == "One" ? "IsSpent" : ""));
+		foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), "*", SearchOption.AllDirectories))
+			foreach (Match m in Regex.Matches(File.ReadAllText(file), "\"([A-Za-z][\\w '\\-]{0,40})\"|^([A-Za-z][\\w '\\-]{0,40}?)(:|\r?$)", RegexOptions.Multiline))
+			{
+				var n = m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value;
+				names.Add(n);
+				foreach (var p in new[] { "Item", "Injury", "Threat", "Crisis", "Development", "Location", "Explore" }) names.Add(p + "_" + n);
+			}
+		var sm = Add<SpriteManager>("SpriteManager", parent);
+		sm.spriteList = names.GroupBy(n => n.ToLowerInvariant()).Select(g => Sprite(g.First())).ToList();
+		return sm;
+	}
+
+	static FieldInfo Field(Type t, string field)
+	{
+		for (; t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, Fields);
+			if (f != null) return f;
+		}
+		throw new MissingFieldException(field);
+	}
+
+	// Sets a field, public or private, declared anywhere in the class chain.
+	public static void Set(object target, string field, object value)
+	{
+		Field(target.GetType(), field).SetValue(target, value);
+	}
+
+	public static object Get(object target, string field)
+	{
+		return Field(target.GetType(), field).GetValue(target);
+	}
+
+	static IEnumerable<FieldInfo> Serialized(Type t)
+	{
+		for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (var f in t.GetFields(Fields))
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly)
+					yield return f;
+	}
+
+	// What Unity's loader leaves in serialized fields nobody set: "" strings, empty arrays and lists,
+	// and for an engine object reference a child named after the field holding that component.
+	// With scripts, fields of the game's own components get such a child too (filled likewise).
+	// Prefab fields are left for the caller.
+	public static T FillEmptyFields<T>(T c, bool scripts = false) where T : Component
+	{
+		foreach (var f in Serialized(c.GetType()))
+		{
+			var t = f.FieldType;
+			if (f.GetValue(c) != null && !(f.GetValue(c) is UnityEngine.Object o && o == null)) continue;
+			if (t == typeof(string)) f.SetValue(c, "");
+			else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+			else if (f.IsDefined(typeof(HideInInspector)) || f.Name.ToLower().Contains("prefab")) continue;
+			else if (t == typeof(GameObject)) f.SetValue(c, Obj(f.Name, c.transform));
+			else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (t.Assembly == typeof(GameObject).Assembly || scripts && t.Assembly != typeof(SceneKit).Assembly && !typeof(Card).IsAssignableFrom(t)))
+			{
+				var child = Need(Obj(f.Name, c.transform), t);
+				f.SetValue(c, child);
+				if (scripts && t.Assembly == typeof(Card).Assembly) FillEmptyFields(child, true);
+			}
+		}
+		return c;
+	}
+
+	// A small image used as the icon prefab of cards and panels.
+	public static GameObject IconPrefab(Transform holder)
+	{
+		var icon = holder.Find("Icon");
+		return icon != null ? icon.gameObject : Obj("Icon", holder, typeof(RectTransform), typeof(Image));
+	}
+
+	// A card prefab of any card class kept under holder: every serialized field filled as in the game's card prefabs.
+	public static T CardPrefab<T>(Transform holder, string name = null) where T : Card
+	{
+		var go = Obj(name ?? typeof(T).Name, holder, typeof(RectTransform), typeof(Image));
+		var card = go.AddComponent<T>();
+		foreach (var f in new[] { "titleText", "countdownText" }) Set(card, f, Add<Text>(f, f == "countdownText" ? Add<Image>("countdown", go.transform).transform : go.transform));
+		Set(card, "countdown", ((Text)Get(card, "countdownText")).transform.parent.GetComponent<Image>());
+		card.coloredImages = new List<Image> { go.GetComponent<Image>() };
+		if (card is DieCard d) (d.cardOutline = (CardOutline)Need(go, typeof(CardOutline))).image = Add<Image>("Outline", go.transform);
+		foreach (var f in Serialized(typeof(T)).Where(f => f.FieldType == typeof(PartyDie)))
+		{
+			var die = Add<PartyDie>(f.Name, go.transform);
+			for (int i = 0; i < 8; i++) Add<Image>("Face" + i, die.transform);
+			f.SetValue(card, die);
+		}
+		FillEmptyFields(card, true);
+		foreach (var c in go.GetComponentsInChildren<MonoBehaviour>(true))
+			foreach (var f in Serialized(c.GetType()).Where(f => f.Name == "iconPrefab")) f.SetValue(c, IconPrefab(holder));
+		var flip = go.GetComponentInChildren<FlipCard>(true);
+		if (flip != null)
+		{
+			var back = (Component)Get(card, "cardBack");
+			flip.cardFront = go.transform;
+			flip.cardBack = back.transform;
+			back.gameObject.SetActive(false);
+		}
+		return card;
+	}
+
+	public static Button Button(string name, Transform parent, UnityAction onClick, string label = null)
+	{
+		var b = Obj(name, parent, typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();
+		b.targetGraphic = b.GetComponent<Image>();
+		if (label != null) Text("Text", b.transform, label);
+		if (onClick != null) OnClick(b, onClick);
+		return b;
+	}
+
+	public static void OnClick(Button b, UnityAction onClick)
+	{
+		b.onClick.AddListener(onClick);
+	}
+
+	// A persistent call as the inspector stores it (target object, method name, optional fixed argument):
+	// it survives Instantiate, so buttons inside prefabs call their own copy.
+	public static Wire Call(Component ui, UnityEngine.Object target, string method, string arg = null, string evt = null)
+	{
+		var w = ui.gameObject.AddComponent<Wire>();
+		w.ui = ui; w.target = target; w.method = method; w.arg = arg; w.evt = evt ?? (ui is Button ? "onClick" : "onValueChanged");
+		if (!holders.Contains(ui.transform.root)) w.Hook();
+		return w;
+	}
+
+	public static Button Button(string name, Transform parent, UnityEngine.Object target, string method, string label = null, string arg = null)
+	{
+		var b = Button(name, parent, (UnityAction)null, label);
+		Call(b, target, method, arg);
+		return b;
+	}
+
+	// The tutorial window prefab and its manager, the same in every scene that shows tutorials.
+	public static TutorialManager Tutorials(Transform parent, Transform holder)
+	{
+		var tm = Add<TutorialManager>("TutorialManager", parent);
+		tm.blocker = Image("Blocker", tm.transform).gameObject;
+		tm.blocker.SetActive(false);
+		var highlight = Add<TutorialHighlight>("TutorialHighlight", holder);
+		highlight.highlightImage = Image("Image", highlight.transform);
+		highlight.imageRect = (RectTransform)Need(highlight.highlightImage.gameObject, typeof(RectTransform));
+		var page = Add<TutorialPage>("TutorialPage", holder);
+		Need(page.gameObject, typeof(RectTransform));
+		page.highlightPrefab = highlight.gameObject;
+		page.highlightParent = Obj("Highlights", page.transform).transform;
+		page.tutorialText = Text("TutorialText", page.transform);
+		page.nextButton = Button("Next", page.transform, page, "NextClick", "Next");
+		page.prevButton = Button("Previous", page.transform, page, "PreviousClick", "Previous");
+		Button("Close", page.transform, page, "CloseClick", "Close");
+		var tutorial = Add<Tutorial>("Tutorial", holder);
+		Need(tutorial.gameObject, typeof(RectTransform));
+		tutorial.tutorialPagePrefab = page.gameObject;
+		tutorial.pageParent = Obj("Pages", tutorial.transform).transform;
+		tm.tutorialPrefab = tutorial.gameObject;
+		return tm;
+	}
+
+	public static Text Text(string name, Transform parent, string text = "")
+	{
+		var t = Add<Text>(name, parent);
+		t.text = text;
+		return t;
+	}
+
+	public static Image Image(string name, Transform parent, string sprite = null)
+	{
+		var i = Add<Image>(name, parent);
+		if (sprite != null) i.sprite = Sprite(sprite);
+		return i;
+	}
+}
+
+// A persistent listener of a UI event (Button.onClick, Toggle/Slider/Dropdown/InputField.onValueChanged or onEndEdit),
+// hooked up when the object wakes, as Unity restores the listeners stored in a scene or prefab.
+public class Wire : MonoBehaviour
+{
+	public Component ui;
+	public UnityEngine.Object target;
+	public string method, arg, evt;
+	public bool hooked;
+
+	void Awake()
+	{
+		if (!hooked) Hook();
+	}
+
+	public void Hook()
+	{
+		hooked = true;
+		switch (ui.GetType().GetField(evt).GetValue(ui))
+		{
+			case UnityEvent e: e.AddListener(() => Fire(null)); break;
+			case UnityEvent<bool> e: e.AddListener(v => Fire(v)); break;
+			case UnityEvent<float> e: e.AddListener(v => Fire(v)); break;
+			case UnityEvent<int> e: e.AddListener(v => Fire(v)); break;
+			case UnityEvent<string> e: e.AddListener(v => Fire(v)); break;
+		}
+	}
+
+	void Fire(object value)
+	{
+		var ms = target.GetType().GetMethods().Where(x => x.Name == method && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length);
+		var m = arg != null || value != null ? ms.Last() : ms.First();
+		var ps = m.GetParameters();
+		m.Invoke(target, ps.Length == 0 ? null : new[] { arg != null ? Convert.ChangeType(arg, ps[0].ParameterType) : value });
+	}
+}

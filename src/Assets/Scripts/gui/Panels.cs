@@ -1,0 +1,15 @@
+public enum SidePanels
+{
+    reset,
+    crisisPanel,
+    primaryQuestPanel,
+    secondaryQuestPanel
+}
+
+public enum FullScreenPanels
+{
+    reset,
+    hq,
+    party,
+    crisis
+}
