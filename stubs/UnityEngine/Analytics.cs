@@ -3,15 +3,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok }
-
     public static class Analytics
     {
         public static readonly List<KeyValuePair<string, IDictionary<string, object>>> sentEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
-        {
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData = null) =>
             sentEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
-            return AnalyticsResult.Ok;
-        }
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, (position, rotation));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, false, (position, rotation));
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
 
         static Object Clone(Object original, Transform parent, bool stays, (Vector3 p, Quaternion r)? at)
         {
@@ -46,7 +45,7 @@ namespace UnityEngine
         {
             for (Type ty = from.GetType(); ty != typeof(MonoBehaviour) && ty != typeof(Behaviour) && ty != typeof(Component); ty = ty.BaseType)
                 foreach (var f in ty.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(to, Remap(f.GetValue(from), map));
+                    if (!f.IsDefined(typeof(NonSerializedAttribute))) f.SetValue(to, Remap(f.GetValue(from), map));
             if (from is Behaviour b) ((Behaviour)to).enabledFlag = b.enabledFlag;
         }
 
@@ -156,14 +155,14 @@ namespace UnityEngine
         internal void Activate()
         {
             foreach (var g in ActiveTree().ToList())
-                foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
-                    if (g.activeInHierarchy && !mb.destroyed) mb.OnActivated();
+                foreach (var b in g.components.OfType<Behaviour>().ToList())
+                    if (g.activeInHierarchy && !b.destroyed) b.OnActivated();
         }
         internal void Deactivate()
         {
             foreach (var g in Tree().ToList())
                 if (g.active || g == this)
-                    foreach (var mb in g.components.OfType<MonoBehaviour>().ToList()) mb.OnDeactivated();
+                    foreach (var b in g.components.OfType<Behaviour>().ToList()) b.OnDeactivated();
         }
 
         void Attach(Component c) { c.gameObject = this; components.Add(c); }
@@ -186,7 +185,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            if (c is MonoBehaviour mb && activeInHierarchy) mb.OnActivated();
+            if (c is Behaviour b && activeInHierarchy) b.OnActivated();
             return c;
         }
 
@@ -265,9 +264,12 @@ namespace UnityEngine
             {
                 if (enabledFlag == value) return;
                 enabledFlag = value;
-                if (this is MonoBehaviour mb && mb.awoken && gameObject.activeInHierarchy) { if (value) mb.OnActivated(); else mb.Disable(); }
+                if (gameObject.activeInHierarchy) { if (value) OnActivated(); else Disable(); }
             }
         }
+        internal virtual void OnActivated() { }
+        internal virtual void Disable() { }
+        internal virtual void OnDeactivated() => Disable();
         public bool isActiveAndEnabled => enabledFlag && gameObject.activeInHierarchy;
     }
 
@@ -300,13 +302,13 @@ namespace UnityEngine
             return true;
         }
 
-        internal void OnActivated()
+        internal override void OnActivated()
         {
             if (!awoken) { awoken = true; live.Add(this); Call("Awake", null); }
             if (enabledFlag && !destroyed && gameObject.activeInHierarchy && !onEnableCalled) { onEnableCalled = true; Call("OnEnable", null); }
         }
-        internal void OnDeactivated() { StopAllCoroutines(); Disable(); }
-        internal void Disable() { if (onEnableCalled) { onEnableCalled = false; Call("OnDisable", null); } }
+        internal override void OnDeactivated() { StopAllCoroutines(); Disable(); }
+        internal override void Disable() { if (onEnableCalled) { onEnableCalled = false; Call("OnDisable", null); } }
         internal override void Dispose()
         {
             if (destroyed) return;
@@ -320,6 +322,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            if (!gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!"); return null; }
             var co = new Coroutine(this, routine);
             coroutines.Add(co);
             co.Advance();
@@ -414,6 +417,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             foreach (var inv in invokes.Where(i => i.at <= Time.time).ToList())
             {
+                if (!invokes.Contains(inv)) continue;
                 if (inv.repeat >= 0f) inv.at += Math.Max(inv.repeat, 1e-4f); else invokes.Remove(inv);
                 if (!inv.target.destroyed) inv.target.Call(inv.method, null);
             }

@@ -9,18 +9,10 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left, Right, Middle }
-        public Vector2 position, delta, pressPosition;
-        public InputButton button;
-        public int pointerId = -1;
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position, delta;
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
     public class EventSystem : Behaviour

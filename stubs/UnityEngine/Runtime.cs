@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime => deltaTime;
         public static float timeScale = 1f;
-        public static int frameCount => EngineHost.frameCount;
         internal static void Advance(float dt) { unscaledDeltaTime = dt; deltaTime = dt * timeScale; time += deltaTime; unscaledTime += dt; }
         internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0f; timeScale = 1f; }
     }
@@ -61,9 +60,7 @@ namespace UnityEngine
         static string dataPath = Path.Combine(Path.GetTempPath(), "UnityEngineStandIn");
         public static string persistentDataPath { get => dataPath; set { dataPath = value; PlayerPrefs.Reload(); } }
         public static readonly List<string> openedURLs = new List<string>();
-        public static bool isQuitting;
         public static void OpenURL(string url) => openedURLs.Add(url);
-        public static void Quit() => isQuitting = true;
     }
 
     public class TextAsset : Object

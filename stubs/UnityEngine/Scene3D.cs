@@ -63,7 +63,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material shared;
-        bool instanced;
+        [System.NonSerialized] bool instanced;
         public bool enabled = true;
         public int sortingOrder;
         public Material sharedMaterial { get => shared; set { shared = value; instanced = false; } }
@@ -116,13 +116,12 @@ namespace UnityEngine
         public readonly List<string> played = new List<string>();
         public bool isPlaying;
         public bool Play(string animation) { played.Add(animation); isPlaying = true; return true; }
-        public bool Play() => Play("");
     }
 
     public class ParticleSystem : Component
     {
-        public float duration = 1f;
-        float startedAt = -1f;
+        public float duration = 5f;
+        [System.NonSerialized] float startedAt = Time.time;
         public bool isPlaying => startedAt >= 0f && Time.time - startedAt < duration;
         public bool IsAlive() => isPlaying;
         public void Play() => startedAt = Time.time;

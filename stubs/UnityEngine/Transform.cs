@@ -81,7 +81,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public Vector3 position
         {
@@ -100,7 +99,7 @@ namespace UnityEngine
         public Vector3 right => rotation * Vector3.right;
         public Vector3 forward => rotation * Vector3.forward;
 
-        public void Translate(Vector3 v, Space space = Space.Self) => position += space == Space.Self ? TransformDirection(v) : v;
+        public void Translate(Vector3 v, Space space = Space.Self) => position += space == Space.Self ? rotation * v : v;
         public void Translate(float x, float y, float z, Space space = Space.Self) => Translate(new Vector3(x, y, z), space);
         public void Rotate(Vector3 euler, Space space = Space.Self)
         {

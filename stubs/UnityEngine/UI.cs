@@ -1,6 +1,11 @@
-// Stand-in for UnityEngine.UI: Canvas, CanvasGroup, Graphic, Image, Text, Selectable, Button, Toggle, Slider, Dropdown and InputField, holding their state and raising their events.
+// Stand-in for UnityEngine.UI: Canvas, Graphic, Image, Text, Selectable, Button, Toggle, Slider, Dropdown and InputField, holding their state and raising their events.
 using System.Collections.Generic;
 using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    public class Canvas : Behaviour { }
+}
 
 namespace UnityEngine.UI
 {
@@ -87,7 +92,6 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public int characterLimit;
         public Text textComponent;
         string val = "";
         public string text
@@ -95,9 +99,7 @@ namespace UnityEngine.UI
             get => val;
             set
             {
-                value ??= "";
-                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-                if (val == value) return;
+                if (val == (value ??= "")) return;
                 val = value;
                 if (textComponent != null) textComponent.text = value;
                 onValueChanged.Invoke(value);
