@@ -15,11 +15,11 @@ public static class GameScene
 {
 	public static void Build()
 	{
-		Transform P = Root("Prefabs"), S = Root("Game_scene");
-		var mixer = new AudioMixer { name = "Mixer" };
+		Transform P = Holder(), S = Root("Game_scene");
+		var mixer = Mixer;
 
 		// Managers first: SpriteManager wakes before the GameStarter that reads it.
-		Add<SpriteManager>("SpriteManager", S).spriteList = SpriteNames().Select(Sprite).ToList();
+		Sprites(S).spriteList.AddRange(new[] { "Icon_DrawExplorationCard", "Icon_BuildHQ", "Icon_RemoveSearch" }.Select(Sprite));
 		Add<GameStarter>("GameStarter", S);
 		var colors = Add<ColorManager>("ColorManager", S);
 		foreach (var (f, c) in new[] { ("production", "Production"), ("life", "Life"), ("learning", "Learning"), ("combat", "Combat"), ("food", "Food"), ("injury", "Injury") })
@@ -40,9 +40,9 @@ public static class GameScene
 		GameObject Card<T>() where T : Card => CardPrefab<T>(P).gameObject;
 		var search = CardPrefab<SearchCard>(P);
 		search.explosionPrefab = Particle("Explosion");
-		GameObject threatP = Card<ThreatCard>(), injuryP = Card<InjuryCard>(), hardshipP = Card<HardshipCard>(), characterP = Card<CharacterCard>(),
+		GameObject threatP = Card<ThreatCard>(), injuryP = BackOnCard(CardPrefab<InjuryCard>(P)), hardshipP = Card<HardshipCard>(), characterP = Card<CharacterCard>(),
 			itemP = Card<ItemCard>(), bookP = Card<BookCard>(), objectiveP = Card<ObjectiveCard>(), foodP = Card<FoodCard>(), crisisP = Card<CrisisCard>(),
-			devP = Card<DevelopmentCard>(), questP = Card<QuestCard>(), emptyP = CardPrefab<Card>(P, "EmptyCard").gameObject;
+			devP = Outlined(Card<DevelopmentCard>()), questP = Card<QuestCard>();
 		var supply = CardPrefab<SupplyCard>(P);
 		supply.foodSprite = Sprite("Supply_Food"); supply.itemSprite = Sprite("Supply_Item"); supply.characterSprite = Sprite("Supply_Character");
 		var explore = CardPrefab<ExploreCard>(P);
@@ -61,9 +61,9 @@ public static class GameScene
 		var die = Obj("Die", P, typeof(MeshRenderer), typeof(Rigidbody), typeof(Die)).GetComponent<Die>();
 		die.normalMaterial = new Material { name = "DieNormal" };
 		die.selectedMaterial = new Material { name = "DieSelected", color = Color.yellow };
-		die.selectableMaterial = new Material { name = "DieSelectable", color = Color.grey };
+		die.selectableMaterial = new Material { name = "DieSelectable", color = new Color(0.5f, 0.5f, 0.5f) };
 		die.GetComponent<MeshRenderer>().sharedMaterial = die.normalMaterial;
-		die.colorEmpty = Color.grey; die.colorModifier = Color.white;
+		die.colorEmpty = new Color(0.5f, 0.5f, 0.5f); die.colorModifier = Color.white;
 		die.destroyPrefab = Particle("DieDestroy");
 		for (int i = 0; i < 8; i++)
 		{
@@ -86,11 +86,12 @@ public static class GameScene
 
 		var highlightP = FillEmptyFields(Obj("TutorialHighlight", P, typeof(RectTransform)).AddComponent<TutorialHighlight>());
 		highlightP.imageRect = highlightP.highlightImage.gameObject.AddComponent<RectTransform>();
-		var page = FillEmptyFields(Obj("TutorialPage", P, typeof(RectTransform), typeof(Image)).AddComponent<TutorialPage>());
+		var page = Obj("TutorialPage", P, typeof(RectTransform), typeof(Image)).AddComponent<TutorialPage>();
 		page.highlightPrefab = highlightP.gameObject;
-		page.nextButton = Button("Next", page.transform, page.NextClick, ">");
-		page.prevButton = Button("Previous", page.transform, page.PreviousClick, "<");
-		Button("Close", page.transform, page.CloseClick, "X");
+		page.nextButton = Listen(Button("Next", page.transform, null, ">"), "NextClick");
+		page.prevButton = Listen(Button("Previous", page.transform, null, "<"), "PreviousClick");
+		Listen(Button("Close", page.transform, null, "X"), "CloseClick");
+		FillEmptyFields(page);
 		var tutorialP = FillEmptyFields(Obj("Tutorial", P, typeof(RectTransform)).AddComponent<Tutorial>());
 		tutorialP.tutorialPagePrefab = page.gameObject;
 
@@ -104,10 +105,10 @@ public static class GameScene
 		var objects3D = Obj("Objects3D", S);
 		var map = Obj("Map", objects3D.transform, typeof(MeshRenderer), typeof(MapTexture), typeof(MapMouseEvents));
 		map.GetComponent<MeshRenderer>().sharedMaterial = new Material { name = "Map" };
-		map.GetComponent<MapTexture>().textureList = new[] { "Spring", "Summer", "Autumn", "Winter" }.Select(n => (Texture)new Texture2D { name = "Map_" + n }).ToList();
+		map.GetComponent<MapTexture>().textureList = new[] { "Spring", "Summer", "Autumn", "Winter" }.Select(n => new Texture { name = "Map_" + n }).ToList();
 		Obj("Lines", map.transform);
 		var regionList = new List<Region>();
-		foreach (var (name, x, y, types) in Regions())
+		foreach (var (name, x, y, types) in Regions)
 		{
 			var region = Add<Region>(name, map.transform);
 			Set(region, "locationPrefab", location.gameObject);
@@ -119,12 +120,12 @@ public static class GameScene
 			{
 				var spawn = Add<LocationSpawn>("LocationSpawn", spawns);
 				spawn.transform.localPosition = new Vector3((i % 3 - 1) * 12f + (float)random.NextDouble() * 4f - 2f, (i / 3 - 1) * 12f + (float)random.NextDouble() * 4f - 2f, 0f);
-				if (i < types.Length) spawn.staticType = types[i];
+				if (i < types.Length) { spawn.staticType = types[i]; spawn.startingPosition = true; }
 			}
 			regionList.Add(region);
 		}
 		foreach (var region in regionList)
-			region.connectedRegions = regionList.Where(r => r != region && Vector3.Distance(r.transform.position, region.transform.position) < 45f).ToList();
+			region.connectedRegions = regionList.Where(r => r != region && Vector3.Distance(r.transform.position, region.transform.position) < 40f).ToList();
 		Add<MarkerMovement>("Marker", objects3D.transform).gameObject.AddComponent<SpriteRenderer>();
 
 		var mapGenerator = Add<MapGenerator>("MapGenerator", S);
@@ -133,11 +134,11 @@ public static class GameScene
 		mapGenerator.saveManager.locationPrefab = location.gameObject;
 
 		// UI
-		var canvas = Obj("UICanvas", S, typeof(RectTransform), typeof(Canvas)).transform;
+		var canvas = Obj("UICanvas", S, typeof(RectTransform)).transform;
 		((RectTransform)canvas).sizeDelta = new Vector2(1920f, 1080f);
 		var ui = Add<UI>("UI", canvas);
 		RectTransform Rect(string n, Transform p) => Add<RectTransform>(n, p);
-		ui.inactiveCrisisColor = ui.inactiveQuestColor = Color.grey;
+		ui.inactiveCrisisColor = ui.inactiveQuestColor = new Color(0.5f, 0.5f, 0.5f);
 		ui.activeCrisisColor = Color.red;
 		ui.activeQuestColor = Color.white;
 		ui.cameraCanvas = Obj("CameraCanvas", canvas, typeof(RectTransform), typeof(FrontCameraCanvas));
@@ -157,7 +158,6 @@ public static class GameScene
 		ui.wikiText = Text("WikiText", corner);
 		ui.spinnerPanel = Rect("SpinnerPanel", corner);
 		ui.seasonSpinner = Rect("SeasonSpinner", ui.spinnerPanel);
-		Add<PartyDieBars>("PartyDieBars", corner).gameObject.SetActive(false);
 
 		// right side buttons
 		ui.rightSidePanel = Obj("RightSidePanel", canvas, typeof(RectTransform));
@@ -232,7 +232,7 @@ public static class GameScene
 		Set(inspector, "canvas", inspectorCanvas);
 		inspectorCanvas.SetActive(false);
 		var ic = inspectorCanvas.transform;
-		var bg = Image("background", ic);
+		var bg = Image("InspectorBackground", ic);
 		bg.gameObject.AddComponent<DisableInspectorOnClick>();
 		Set(inspector, "background", bg);
 		inspector.locationIllustration = Rect("LocationIllustration", ic);
@@ -293,14 +293,12 @@ public static class GameScene
 		Obj("Rolling_plane", dv, typeof(BoxCollider));
 		drv.diePrefab = die.gameObject; drv.die2DPrefab = die2D;
 		drv.gameUI = ui; drv.hq = hq; drv.mapView = mapView; drv.sidePanel = oi; drv.camera = cam.GetComponent<CameraControl>();
-		drv.hardshipPrefab = hardshipP; drv.threatPrefab = threatP; drv.injuryPrefab = injuryP; drv.searchPrefab = search.gameObject; drv.emptyPrefab = emptyP;
+		drv.hardshipPrefab = hardshipP; drv.threatPrefab = threatP; drv.injuryPrefab = injuryP; drv.searchPrefab = search.gameObject; drv.emptyPrefab = explore.gameObject;
 		drv.characterPrefab = characterP; drv.itemPrefab = itemP; drv.bookPrefab = bookP; drv.objectivePrefab = objectiveP; drv.foodPrefab = foodP;
 		drv.crisisPrefab = crisisP; drv.developmentPrefab = devP; drv.questPrefab = questP; drv.uniqueCrisisPrefab = uniqueCrisisP;
 		drv.uniqueCrisisPaperPrefab = paperP; drv.supplyPrefab = supply.gameObject; drv.cardBackPrefab = cardBackP;
 		drv.damageParticlePrefab = Particle("Damage"); drv.skillSmokePrefab = Particle("SkillSmoke");
 		drv.crisisParticlePrefab = Particle("CrisisParticle"); drv.cardDestroyParticlePrefab = Particle("CardDestroy");
-		foreach (var f in typeof(DieRollView).GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Prefab") && f.GetValue(drv) == null))
-			f.SetValue(drv, f.Name.StartsWith("explore") ? explore.gameObject : emptyP);
 
 		// level-up choice
 		var popup = Add<HQLevelUpPopup>("HQLevelUpPopup", canvas);
@@ -326,7 +324,7 @@ public static class GameScene
 		var settings = FillEmptyFields(Add<Settings>("Settings", ui.menuPanel));
 		ui.settings = settings;
 		settings.mixer = mixer;
-		settings.languageDropdown = null;
+		UnityEngine.Object.DestroyImmediate(settings.languageDropdown.gameObject);
 		settings.musicVolumeSlider.minValue = settings.sfxVolumeSlider.minValue = -80f;
 		settings.musicVolumeSlider.maxValue = settings.sfxVolumeSlider.maxValue = 0f;
 		settings.musicVolumeSlider.onValueChanged.AddListener(_ => settings.UpdateVolume());
@@ -365,33 +363,56 @@ public static class GameScene
 
 		// the achievement banner lives on across scenes
 		var achiever = Root("Achiever");
-		var banner = FillEmptyFields(achiever.gameObject.AddComponent<Achiever>());
+		var banner = achiever.gameObject.AddComponent<Achiever>();
 		banner.unlockText = Add<TextMeshProUGUI>("UnlockText", achiever);
 		banner.titleText = Add<TextMeshProUGUI>("TitleText", achiever);
 		banner.achievement = Rect("Achievement", Rect("AchievementHolder", achiever));
+		FillEmptyFields(banner);
 
+		// every UI graphic sits on a RectTransform, as Unity's Graphic requires
+		foreach (var g in new[] { P, S, achiever }.SelectMany(t => t.GetComponentsInChildren<Graphic>(true)))
+			if (!(g.transform is RectTransform)) g.gameObject.AddComponent<RectTransform>();
 		S.gameObject.SetActive(true);
 		achiever.gameObject.SetActive(true);
 	}
 
-	// Regions named after src/Resources/RegionContents, with the location types their files fix to a spawn.
-	static IEnumerable<(string, float, float, string[])> Regions()
+	// A prefab button's persistent listener: the copy of the button calls the method on the copy of its parent.
+	class Listener : MonoBehaviour
 	{
-		string[] names = { };
-		for (int i = 0; i < names.Length; i++) yield return (names[i], (i % 3 - 1) * 40f, (i / 3 - 1) * 40f - 15f, new string[0]);
+		public string method;
+		void Awake() => GetComponent<Button>().onClick.AddListener(() => transform.parent.SendMessage(method));
 	}
+
+	static Button Listen(Button b, string method)
+	{
+		b.gameObject.AddComponent<Listener>().method = method;
+		return b;
+	}
+
+	// The back of an injury card reads the card it is on: it sits on the card, its texts and icons on the back.
+	static GameObject BackOnCard(InjuryCard card)
+	{
+		var back = card.gameObject.AddComponent<InjuryCardBack>();
+		foreach (var f in typeof(InjuryCardBack).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+			f.SetValue(back, f.GetValue(card.cardBack));
+		UnityEngine.Object.DestroyImmediate(card.cardBack);
+		card.cardBack = back;
+		return card.gameObject;
+	}
+
+	// a card that can be chosen glows
+	static GameObject Outlined(GameObject card)
+	{
+		card.AddComponent<CardOutline>().image = Image("Outline", card.transform);
+		return card;
+	}
+
+	// Regions named after src/Resources/RegionContents: centre, and the location types their files fix to a spawn.
+	static readonly (string, float, float, string[])[] Regions = { ("North", 0f, 10f, new[] { "Apartment" }), ("West", -20f, -15f, new string[0]),
+		("South", 0f, -40f, new string[0]), ("East", 20f, -15f, new string[0]) };
 
 	static readonly string[] Sounds = { "CardFlip", "assign_injury", "book_giving_a_skill", "click", "countdown-down-neutral_percussion-1", "crisis_triggers",
 		"die-edge", "die-on-card", "drawing_a_boon", "drawing_a_crisis", "drawing_a_development", "drawing_the_explored_card-book",
 		"drawing_the_explored_card-character", "drawing_the_explored_card-tool", "empty-card", "food", "food_reroll", "heartbeat_long", "hit_rat",
 		"hit_threat", "losing_a_character", "losing_items", "move_pin", "new_ally_unlocked", "task_completed", "threat_being_removed", "threats_dealing_injuries" };
-
-	static IEnumerable<string> SpriteNames()
-	{
-		string[] faces = { "Life", "Learning", "Production", "Combat", "Food", "Empty" };
-		foreach (var g in new[] { "Male", "Female" }) for (int i = 1; i <= 9; i++) yield return "Character_" + g + "_" + i;
-		foreach (var f in faces) { yield return "Icon_" + f; foreach (var use in new[] { "Spend", "Roll" }) yield return "Icon_" + use + f; yield return "Icon_One" + f + "IsSpent"; }
-		foreach (var n in new[] { "LocationFrame", "LocationFrameHQ", "Tutorial_Highlight", "Tutorial_Tap", "Tutorial_SwipeLeft", "Tutorial_SwipeRight" }) yield return n;
-		foreach (var id in Enum.GetNames(typeof(AchievementID))) yield return id;
-	}
 }

@@ -1,6 +1,5 @@
 // Building blocks for the scenes that Unity would load from scene and prefab files.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -69,6 +68,7 @@ public static class SceneKit
 
 	// The sprite atlas as the artists named it: dice faces and card icons, survivor portraits, achievements,
 	// and an illustration for every name the shipped data gives (items, locations, crises...).
+	// With no parent it is an inactive root, to be activated before anything asks for a sprite.
 	public static SpriteManager Sprites(Transform parent)
 	{
 		string[] faces = { "Food", "Empty", "Life", "Learning", "Production", "Combat" };
@@ -85,7 +85,7 @@ public static class SceneKit
 				names.Add(n);
 				foreach (var p in new[] { "Item", "Injury", "Threat", "Crisis", "Development", "Location", "Explore" }) names.Add(p + "_" + n);
 			}
-		var sm = Add<SpriteManager>("SpriteManager", parent);
+		var sm = (parent == null ? Root("SpriteManager").gameObject : Obj("SpriteManager", parent)).AddComponent<SpriteManager>();
 		sm.spriteList = names.GroupBy(n => n.ToLowerInvariant()).Select(g => Sprite(g.First())).ToList();
 		return sm;
 	}
@@ -209,6 +209,16 @@ public static class SceneKit
 		var b = Button(name, parent, (UnityAction)null, label);
 		Call(b, target, method, arg);
 		return b;
+	}
+
+	// The palette of dice faces and card icons as set in the inspector (the colour-blind set the same here).
+	public static ColorManager Colors(Transform parent)
+	{
+		var cm = Add<ColorManager>("ColorManager", parent);
+		foreach (var (f, col) in new[] { ("production", new Color(0.9f, 0.6f, 0.1f)), ("life", new Color(0.2f, 0.7f, 0.3f)), ("learning", new Color(0.2f, 0.4f, 0.9f)), ("combat", new Color(0.8f, 0.1f, 0.1f)), ("food", new Color(0.9f, 0.8f, 0.2f)), ("injury", new Color(0.5f, 0f, 0.5f)) })
+			foreach (var pre in new[] { "", "qlorBlind" }) { Set(cm, pre + f, col); if (f != "injury") Set(cm, pre + f + "Die", col); }
+		cm.defaultColor = cm.qlorBlinddefaultColor = Color.white;
+		return cm;
 	}
 
 	// The tutorial window prefab and its manager, the same in every scene that shows tutorials.

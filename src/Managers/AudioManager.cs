@@ -15,7 +15,7 @@ public class AudioManager : MonoBehaviour
         dictionary = new Dictionary<string, List<AudioClip>>();
         foreach (AudioClip sound in sounds)
         {
-            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"\_\d+$");
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"_\d+$");
             System.Text.RegularExpressions.Match match = regex.Match(sound.name);
             if (match.Success)
             {

@@ -78,7 +78,7 @@ namespace UnityEngine.UI
         public int value
         {
             get => val;
-            set { value = Mathf.Clamp(value, 0, options.Count - 1); if (val == value) return; val = value; RefreshShownValue(); onValueChanged.Invoke(value); }
+            set { if (options.Count == 0) return; value = Mathf.Clamp(value, 0, options.Count - 1); if (val == value) return; val = value; RefreshShownValue(); onValueChanged.Invoke(value); }
         }
         public void ClearOptions() { options.Clear(); val = 0; RefreshShownValue(); }
         public void AddOptions(List<OptionData> add) { options.AddRange(add); RefreshShownValue(); }
