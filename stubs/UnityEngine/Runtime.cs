@@ -58,7 +58,7 @@ namespace UnityEngine
     public static class Application
     {
         static string dataPath = Path.Combine(Path.GetTempPath(), "UnityEngineStandIn");
-        public static string persistentDataPath { get => dataPath; set { dataPath = value; PlayerPrefs.Reload(); } }
+        public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } set { dataPath = value; PlayerPrefs.Reload(); } }
         public static readonly List<string> openedURLs = new List<string>();
         public static void OpenURL(string url) => openedURLs.Add(url);
     }
