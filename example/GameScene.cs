@@ -1,13 +1,10 @@
 // Game_scene as its scene file would leave it: the map with its regions and location spawns, marker, camera, UI,
 // HQ, inspectors, side panels, die roll view, tutorials, notifications, and every prefab the game's scripts instantiate.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static SceneKit;
 
@@ -16,22 +13,16 @@ public static class GameScene
 	public static void Build()
 	{
 		Transform P = Holder(), S = Root("Game_scene");
-		var mixer = Mixer;
 
 		// Managers first: SpriteManager wakes before the GameStarter that reads it.
 		Sprites(S).spriteList.AddRange(new[] { "Icon_DrawExplorationCard", "Icon_BuildHQ", "Icon_RemoveSearch" }.Select(Sprite));
 		Add<GameStarter>("GameStarter", S);
-		var colors = Add<ColorManager>("ColorManager", S);
-		foreach (var (f, c) in new[] { ("production", "Production"), ("life", "Life"), ("learning", "Learning"), ("combat", "Combat"), ("food", "Food"), ("injury", "Injury") })
-		{
-			var col = c switch { "Production" => new Color(0.9f, 0.6f, 0.1f), "Life" => new Color(0.2f, 0.7f, 0.3f), "Learning" => new Color(0.2f, 0.4f, 0.9f), "Combat" => new Color(0.8f, 0.1f, 0.1f), "Food" => new Color(0.9f, 0.8f, 0.2f), _ => new Color(0.5f, 0f, 0.5f) };
-			foreach (var pre in new[] { "", "qlorBlind" }) { Set(colors, pre + f, col); if (c != "Injury") Set(colors, pre + f + "Die", col); }
-		}
-		colors.defaultColor = colors.qlorBlinddefaultColor = Color.white;
+		var colors = Colors(S);
 		Add<AudioManager>("AudioManager", S).sounds = Sounds.Select(Clip).ToList();
-		Obj("SFX", S, typeof(AudioSource), typeof(SFX)).GetComponent<SFX>().mixer = mixer;
+		var sfx = Obj("SFX", S, typeof(AudioSource), typeof(SFX)).GetComponent<SFX>();
+		sfx.mixer = Mixer;
 		var music = Obj("MusicPlayer", S, typeof(AudioSource), typeof(MusicPlayer)).GetComponent<MusicPlayer>();
-		music.mixer = mixer;
+		music.mixer = Mixer;
 		music.tracks = new List<AudioClip> { Clip("GameMusic_1"), Clip("GameMusic_2"), Clip("GameMusic_3") };
 		Add<EventSystem>("EventSystem", S);
 
@@ -84,8 +75,9 @@ public static class GameScene
 		location.srIllustration = Add<SpriteRenderer>("Illustration", location.transform);
 		location.firePrefab = Particle("Fire");
 
-		var highlightP = FillEmptyFields(Obj("TutorialHighlight", P, typeof(RectTransform)).AddComponent<TutorialHighlight>());
-		highlightP.imageRect = highlightP.highlightImage.gameObject.AddComponent<RectTransform>();
+		var highlightP = Obj("TutorialHighlight", P, typeof(RectTransform)).AddComponent<TutorialHighlight>();
+		highlightP.imageRect = Add<RectTransform>("Highlight", highlightP.transform);
+		highlightP.highlightImage = highlightP.imageRect.gameObject.AddComponent<Image>();
 		var page = Obj("TutorialPage", P, typeof(RectTransform), typeof(Image)).AddComponent<TutorialPage>();
 		page.highlightPrefab = highlightP.gameObject;
 		page.nextButton = Listen(Button("Next", page.transform, null, ">"), "NextClick");
@@ -100,8 +92,7 @@ public static class GameScene
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0f, -15f, -20f);
 		cam.transform.eulerAngles = new Vector3(320f, 0f, 0f);
-		var focus = cam.GetComponent<FocusOnLocation>();
-		focus.disablingObjects = new List<GameObject>();
+		cam.GetComponent<FocusOnLocation>().disablingObjects = new List<GameObject>();
 		var objects3D = Obj("Objects3D", S);
 		var map = Obj("Map", objects3D.transform, typeof(MeshRenderer), typeof(MapTexture), typeof(MapMouseEvents));
 		map.GetComponent<MeshRenderer>().sharedMaterial = new Material { name = "Map" };
@@ -115,7 +106,7 @@ public static class GameScene
 			region.randomLocationPool = new List<string>();
 			region.transform.position = new Vector3(x, y, 0f);
 			var spawns = Obj("LocationSpawns", region.transform).transform;
-			var random = new System.Random(name.GetHashCode() & 0xffff);
+			var random = new System.Random(regionList.Count + 1);
 			for (int i = 0; i < 9; i++)
 			{
 				var spawn = Add<LocationSpawn>("LocationSpawn", spawns);
@@ -125,7 +116,7 @@ public static class GameScene
 			regionList.Add(region);
 		}
 		foreach (var region in regionList)
-			region.connectedRegions = regionList.Where(r => r != region && Vector3.Distance(r.transform.position, region.transform.position) < 40f).ToList();
+			region.connectedRegions = regionList.Where(r => r != region).ToList();
 		Add<MarkerMovement>("Marker", objects3D.transform).gameObject.AddComponent<SpriteRenderer>();
 
 		var mapGenerator = Add<MapGenerator>("MapGenerator", S);
@@ -178,6 +169,7 @@ public static class GameScene
 		ui.sidePanelCrisis = Obj("CrisisPanel", ui.sidePanel, typeof(RectTransform));
 		ui.sidePanelQuest = Obj("PrimaryQuestPanel", ui.sidePanel, typeof(RectTransform));
 		ui.sidePanelSecQuest = Obj("SecondaryQuestPanel", ui.sidePanel, typeof(RectTransform));
+		Button("CloseSidePanel", ui.sidePanel, ui.ToggleSidePanel, "Close");
 		oi.crisisParent = Rect("CrisisCards", ui.sidePanelCrisis.transform);
 		oi.objectiveParent = Rect("ObjectiveCards", ui.sidePanelQuest.transform);
 		oi.secondaryObjectiveParent = Rect("SecondaryObjectiveCards", ui.sidePanelSecQuest.transform);
@@ -323,7 +315,7 @@ public static class GameScene
 		oi.menuButton = Button("MenuButton", mapView, () => { ui.menuPanel.gameObject.SetActive(true); ui.MenuToggleAnimation(); }, "Menu");
 		var settings = FillEmptyFields(Add<Settings>("Settings", ui.menuPanel));
 		ui.settings = settings;
-		settings.mixer = mixer;
+		settings.mixer = Mixer;
 		UnityEngine.Object.DestroyImmediate(settings.languageDropdown.gameObject);
 		settings.musicVolumeSlider.minValue = settings.sfxVolumeSlider.minValue = -80f;
 		settings.musicVolumeSlider.maxValue = settings.sfxVolumeSlider.maxValue = 0f;
@@ -369,6 +361,7 @@ public static class GameScene
 		banner.achievement = Rect("Achievement", Rect("AchievementHolder", achiever));
 		FillEmptyFields(banner);
 
+		foreach (var b in new[] { P, S }.SelectMany(t => t.GetComponentsInChildren<Button>(true))) b.onClick.AddListener(sfx.PlayUIClick);
 		// every UI graphic sits on a RectTransform, as Unity's Graphic requires
 		foreach (var g in new[] { P, S, achiever }.SelectMany(t => t.GetComponentsInChildren<Graphic>(true)))
 			if (!(g.transform is RectTransform)) g.gameObject.AddComponent<RectTransform>();
@@ -408,8 +401,8 @@ public static class GameScene
 	}
 
 	// Regions named after src/Resources/RegionContents: centre, and the location types their files fix to a spawn.
-	static readonly (string, float, float, string[])[] Regions = { ("North", 0f, 10f, new[] { "Apartment" }), ("West", -20f, -15f, new string[0]),
-		("South", 0f, -40f, new string[0]), ("East", 20f, -15f, new string[0]) };
+	static readonly (string, float, float, string[])[] Regions = { ("North", 0f, 6f, new[] { "Apartment" }), ("West", -16f, -15f, new string[0]),
+		("South", 0f, -36f, new string[0]), ("East", 16f, -15f, new string[0]) };
 
 	static readonly string[] Sounds = { "CardFlip", "assign_injury", "book_giving_a_skill", "click", "countdown-down-neutral_percussion-1", "crisis_triggers",
 		"die-edge", "die-on-card", "drawing_a_boon", "drawing_a_crisis", "drawing_a_development", "drawing_the_explored_card-book",
