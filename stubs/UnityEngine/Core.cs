@@ -62,7 +62,7 @@ namespace UnityEngine
                     var nl = (IList)Activator.CreateInstance(v.GetType());
                     foreach (var e in l) nl.Add(Remap(e, map));
                     return nl;
-                case Events.UnityEventBase ev: return ev.Copy();
+                case Events.UnityEventBase ev: return ev.Copy(map);
                 default: return v;
             }
         }
@@ -435,7 +435,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in GameObject.all.Where(g => g.transform.parent == null).ToList()) go.DestroyTree(false);
+            List<GameObject> roots; // again while destroying made new objects (a tween's runner)
+            while ((roots = GameObject.all.Where(g => g.transform.parent == null).ToList()).Count > 0) foreach (var go in roots) go.DestroyTree(false);
             GameObject.all.Clear();
             Object.FlushDestroy(true);
             MonoBehaviour.live.Clear();
