@@ -15,7 +15,7 @@ public static class GameScene
 		Transform P = Holder(), S = Root("Game_scene");
 
 		// Managers first: SpriteManager wakes before the GameStarter that reads it.
-		Sprites(S).spriteList.AddRange(new[] { "Icon_DrawExplorationCard", "Icon_BuildHQ", "Icon_RemoveSearch" }.Select(Sprite));
+		Sprites(S);
 		Add<GameStarter>("GameStarter", S);
 		var colors = Colors(S);
 		Add<AudioManager>("AudioManager", S).sounds = Sounds.Select(Clip).ToList();
@@ -31,9 +31,9 @@ public static class GameScene
 		GameObject Card<T>() where T : Card => CardPrefab<T>(P).gameObject;
 		var search = CardPrefab<SearchCard>(P);
 		search.explosionPrefab = Particle("Explosion");
-		GameObject threatP = Card<ThreatCard>(), injuryP = BackOnCard(CardPrefab<InjuryCard>(P)), hardshipP = Card<HardshipCard>(), characterP = Card<CharacterCard>(),
+		GameObject threatP = Card<ThreatCard>(), injuryP = Card<InjuryCard>(), hardshipP = Card<HardshipCard>(), characterP = Card<CharacterCard>(),
 			itemP = Card<ItemCard>(), bookP = Card<BookCard>(), objectiveP = Card<ObjectiveCard>(), foodP = Card<FoodCard>(), crisisP = Card<CrisisCard>(),
-			devP = Outlined(Card<DevelopmentCard>()), questP = Card<QuestCard>();
+			devP = Card<DevelopmentCard>(), questP = Card<QuestCard>();
 		var supply = CardPrefab<SupplyCard>(P);
 		supply.foodSprite = Sprite("Supply_Food"); supply.itemSprite = Sprite("Supply_Item"); supply.characterSprite = Sprite("Supply_Character");
 		var explore = CardPrefab<ExploreCard>(P);
@@ -74,18 +74,6 @@ public static class GameScene
 		location.srFrame = Add<SpriteRenderer>("Frame", location.transform);
 		location.srIllustration = Add<SpriteRenderer>("Illustration", location.transform);
 		location.firePrefab = Particle("Fire");
-
-		var highlightP = Obj("TutorialHighlight", P, typeof(RectTransform)).AddComponent<TutorialHighlight>();
-		highlightP.imageRect = Add<RectTransform>("Highlight", highlightP.transform);
-		highlightP.highlightImage = highlightP.imageRect.gameObject.AddComponent<Image>();
-		var page = Obj("TutorialPage", P, typeof(RectTransform), typeof(Image)).AddComponent<TutorialPage>();
-		page.highlightPrefab = highlightP.gameObject;
-		page.nextButton = Listen(Button("Next", page.transform, null, ">"), "NextClick");
-		page.prevButton = Listen(Button("Previous", page.transform, null, "<"), "PreviousClick");
-		Listen(Button("Close", page.transform, null, "X"), "CloseClick");
-		FillEmptyFields(page);
-		var tutorialP = FillEmptyFields(Obj("Tutorial", P, typeof(RectTransform)).AddComponent<Tutorial>());
-		tutorialP.tutorialPagePrefab = page.gameObject;
 
 		// Camera, map and marker
 		var cam = Obj("Main Camera", S, typeof(Camera), typeof(FocusOnLocation), typeof(CameraControl));
@@ -345,10 +333,7 @@ public static class GameScene
 		notText.notText = Add<TextMeshProUGUI>("Text", notText.transform);
 
 		// tutorials on top of everything
-		var tutorials = Add<TutorialManager>("TutorialManager", canvas);
-		tutorials.tutorialPrefab = tutorialP.gameObject;
-		tutorials.blocker = Obj("TutorialBlocker", canvas, typeof(RectTransform), typeof(Image));
-		tutorials.blocker.SetActive(false);
+		var tutorials = Tutorials(canvas, P);
 		var starter = Add<TutorialStarter>("TutorialStarter", S);
 		starter.tutorialToStart = "welcome";
 		cam.GetComponent<CameraControl>().disablingObjects = new List<GameObject> { drv.gameObject, inspectorCanvas, popup.gameObject, tutorials.blocker, notifications.contentPanel };
@@ -362,42 +347,8 @@ public static class GameScene
 		FillEmptyFields(banner);
 
 		foreach (var b in new[] { P, S }.SelectMany(t => t.GetComponentsInChildren<Button>(true))) b.onClick.AddListener(sfx.PlayUIClick);
-		// every UI graphic sits on a RectTransform, as Unity's Graphic requires
-		foreach (var g in new[] { P, S, achiever }.SelectMany(t => t.GetComponentsInChildren<Graphic>(true)))
-			if (!(g.transform is RectTransform)) g.gameObject.AddComponent<RectTransform>();
 		S.gameObject.SetActive(true);
 		achiever.gameObject.SetActive(true);
-	}
-
-	// A prefab button's persistent listener: the copy of the button calls the method on the copy of its parent.
-	class Listener : MonoBehaviour
-	{
-		public string method;
-		void Awake() => GetComponent<Button>().onClick.AddListener(() => transform.parent.SendMessage(method));
-	}
-
-	static Button Listen(Button b, string method)
-	{
-		b.gameObject.AddComponent<Listener>().method = method;
-		return b;
-	}
-
-	// The back of an injury card reads the card it is on: it sits on the card, its texts and icons on the back.
-	static GameObject BackOnCard(InjuryCard card)
-	{
-		var back = card.gameObject.AddComponent<InjuryCardBack>();
-		foreach (var f in typeof(InjuryCardBack).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-			f.SetValue(back, f.GetValue(card.cardBack));
-		UnityEngine.Object.DestroyImmediate(card.cardBack);
-		card.cardBack = back;
-		return card.gameObject;
-	}
-
-	// a card that can be chosen glows
-	static GameObject Outlined(GameObject card)
-	{
-		card.AddComponent<CardOutline>().image = Image("Outline", card.transform);
-		return card;
 	}
 
 	// Regions named after src/Resources/RegionContents: centre, and the location types their files fix to a spawn.

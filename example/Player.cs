@@ -285,7 +285,7 @@ public static class Player
 			for (int i = 0; i < g.transform.childCount; i++)
 			{
 				var c = g.transform.GetChild(i).gameObject;
-				if (leaf && c.GetComponent<Card>() == null && c.name != "inventory") continue;
+				if (leaf && c.GetComponent<Card>() == null && c.name != "Inventory") continue;
 				inner.AddRange(Lines(c, indent + "  "));
 			}
 		if (own == null && inner.Count > 0) lines.Add(indent + g.name + ":");
@@ -320,11 +320,10 @@ public static class Player
 		if (g.GetComponent<GenerateStartingDice>() is GenerateStartingDice) { leaf = false; return null; }
 		if (g.name.StartsWith("StartingDie")) return "die " + g.name + ": " + string.Join(" ", Enumerable.Range(0, g.transform.childCount).Select(i => g.transform.GetChild(i).name));
 		leaf = false;
-		var text = g.GetComponent<Text>();
-		if (text != null && text.text.Length > 0 && text.enabled) return g.name + ": " + Quote(text.text);
-		var tmp = g.GetComponent<TMP_Text>();
-		if (tmp != null && tmp.text.Length > 0 && tmp.enabled) return g.name + ": " + Quote(tmp.text);
-		return null;
+		// a text shows while it is enabled and not faded out
+		var graphic = (Graphic)g.GetComponent<Text>() ?? g.GetComponent<TMP_Text>();
+		string shown = graphic is Text text ? text.text : graphic is TMP_Text tmp ? tmp.text : "";
+		return shown.Length > 0 && graphic.enabled && graphic.color.a > 0f ? g.name + ": " + Quote(shown) : null;
 	}
 
 	static string Faces(Transform die) =>

@@ -37,14 +37,8 @@ public static class SceneKit
 		return go.transform;
 	}
 
-	internal static readonly HashSet<Transform> holders = new HashSet<Transform>();
 	// The inactive root under which a scene keeps its prefabs (never activated; copies wake where they are put).
-	public static Transform Holder()
-	{
-		var h = Root("Prefabs");
-		holders.Add(h);
-		return h;
-	}
+	public static Transform Holder() => Root("Prefabs");
 
 	public static Component Need(GameObject go, Type t)
 	{
@@ -72,7 +66,7 @@ public static class SceneKit
 	public static SpriteManager Sprites(Transform parent)
 	{
 		string[] faces = { "Food", "Empty", "Life", "Learning", "Production", "Combat" };
-		var names = new List<string> { "LocationFrameHQ", "Tutorial_Highlight", "Tutorial_Tap", "Tutorial_SwipeLeft", "Tutorial_SwipeRight" };
+		var names = new List<string> { "LocationFrameHQ", "Icon_DrawExplorationCard", "Icon_BuildHQ", "Icon_RemoveSearch", "Tutorial_Highlight", "Tutorial_Tap", "Tutorial_SwipeLeft", "Tutorial_SwipeRight" };
 		names.AddRange(Enum.GetNames(typeof(AchievementID)));
 		for (int i = 1; i <= 8; i++) { names.Add("Character_Male_" + i); names.Add("Character_Female_" + i); }
 		foreach (var f in faces.Concat(new[] { "Countdown", "Population", "Item", "Character", "Book", "Reroll", "RandomItem", "Nothing", "Threat", "Skill", "Injury", "Crisis", "Hardship", "Development", "Movement", "PartySize", "SkilledCharacters", "Tool", "Weapon", "Survival", "Education" }))
@@ -159,7 +153,14 @@ public static class SceneKit
 		foreach (var f in new[] { "titleText", "countdownText" }) Set(card, f, Add<Text>(f, f == "countdownText" ? Add<Image>("countdown", go.transform).transform : go.transform));
 		Set(card, "countdown", ((Text)Get(card, "countdownText")).transform.parent.GetComponent<Image>());
 		card.coloredImages = new List<Image> { go.GetComponent<Image>() };
-		if (card is DieCard d) (d.cardOutline = (CardOutline)Need(go, typeof(CardOutline))).image = Add<Image>("Outline", go.transform);
+		// a card that can be chosen glows
+		if (card is DieCard || card is DevelopmentCard) ((CardOutline)Need(go, typeof(CardOutline))).image = Add<Image>("Outline", go.transform);
+		if (card is DieCard d) d.cardOutline = go.GetComponent<CardOutline>();
+		// a two-sided card flips itself and reads its back from a script on the card
+		var flipField = Serialized(typeof(T)).FirstOrDefault(f => f.FieldType == typeof(FlipCard));
+		var flip = flipField == null ? null : go.AddComponent<FlipCard>();
+		Component back = null;
+		if (flip) { flipField.SetValue(card, flip); Set(card, "cardBack", back = go.AddComponent(Field(typeof(T), "cardBack").FieldType)); }
 		foreach (var f in Serialized(typeof(T)).Where(f => f.FieldType == typeof(PartyDie)))
 		{
 			var die = Add<PartyDie>(f.Name, go.transform);
@@ -167,17 +168,26 @@ public static class SceneKit
 			f.SetValue(card, die);
 		}
 		FillEmptyFields(card, true);
+		if (card is CharacterCard cc) cc.inventory.name = "Inventory";
+		if (flip)
+		{
+			// the front face holds what the card built so far, the back face what its back script needs
+			flip.cardFront = Face(go.transform, "Front");
+			FillEmptyFields(back, true);
+			flip.cardBack = Face(go.transform, "Back");
+			flip.cardBack.gameObject.SetActive(false);
+		}
 		foreach (var c in go.GetComponentsInChildren<MonoBehaviour>(true))
 			foreach (var f in Serialized(c.GetType()).Where(f => f.Name == "iconPrefab")) f.SetValue(c, IconPrefab(holder));
-		var flip = go.GetComponentInChildren<FlipCard>(true);
-		if (flip != null)
-		{
-			var back = (Component)Get(card, "cardBack");
-			flip.cardFront = go.transform;
-			flip.cardBack = back.transform;
-			back.gameObject.SetActive(false);
-		}
 		return card;
+	}
+
+	// A new child named face holding the card's other children but the faces.
+	static Transform Face(Transform card, string face)
+	{
+		var t = Obj(face, card, typeof(RectTransform)).transform;
+		foreach (Transform c in card) if (c != t && c.name != "Front") c.SetParent(t, false);
+		return t;
 	}
 
 	public static Button Button(string name, Transform parent, UnityAction onClick, string label = null)
@@ -194,15 +204,22 @@ public static class SceneKit
 		b.onClick.AddListener(onClick);
 	}
 
-	// A persistent call as the inspector stores it (target object, method name, optional fixed argument):
-	// it survives Instantiate, so buttons inside prefabs call their own copy.
-	public static Wire Call(Component ui, UnityEngine.Object target, string method, string arg = null, string evt = null)
+	// A persistent call as the inspector stores it (target object, method name, optional fixed argument) on a UI event
+	// (Button.onClick, Toggle/Slider/Dropdown/InputField.onValueChanged or onEndEdit). A call with no argument is the
+	// target's method itself, so the copy of a prefab's button calls the copy of its target.
+	public static void Call(Component ui, UnityEngine.Object target, string method, string arg = null, string evt = null)
 	{
-		var w = ui.gameObject.AddComponent<Wire>();
-		w.ui = ui; w.target = target; w.method = method; w.arg = arg; w.evt = evt ?? (ui is Button ? "onClick" : "onValueChanged");
-		if (!holders.Contains(ui.transform.root)) w.Hook();
-		return w;
+		var e = ui.GetType().GetField(evt ?? (ui is Button ? "onClick" : "onValueChanged")).GetValue(ui);
+		var ms = target.GetType().GetMethods().Where(x => x.Name == method && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length);
+		var m = arg != null || !(e is UnityEvent) ? ms.Last() : ms.First();
+		object value = arg == null ? null : Convert.ChangeType(arg, m.GetParameters()[0].ParameterType);
+		if (e is UnityEvent u) u.AddListener(arg == null ? (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, m) : () => m.Invoke(target, new[] { value }));
+		else typeof(SceneKit).GetMethod(nameof(Listen), BindingFlags.NonPublic | BindingFlags.Static)
+			.MakeGenericMethod(e.GetType().GetMethod("Invoke").GetParameters()[0].ParameterType).Invoke(null, new[] { e, target, m, value });
 	}
+
+	static void Listen<T>(UnityEvent<T> e, UnityEngine.Object target, MethodInfo m, object value) =>
+		e.AddListener(v => m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { value ?? v }));
 
 	public static Button Button(string name, Transform parent, UnityEngine.Object target, string method, string label = null, string arg = null)
 	{
@@ -258,41 +275,5 @@ public static class SceneKit
 		var i = Add<Image>(name, parent);
 		if (sprite != null) i.sprite = Sprite(sprite);
 		return i;
-	}
-}
-
-// A persistent listener of a UI event (Button.onClick, Toggle/Slider/Dropdown/InputField.onValueChanged or onEndEdit),
-// hooked up when the object wakes, as Unity restores the listeners stored in a scene or prefab.
-public class Wire : MonoBehaviour
-{
-	public Component ui;
-	public UnityEngine.Object target;
-	public string method, arg, evt;
-	public bool hooked;
-
-	void Awake()
-	{
-		if (!hooked) Hook();
-	}
-
-	public void Hook()
-	{
-		hooked = true;
-		switch (ui.GetType().GetField(evt).GetValue(ui))
-		{
-			case UnityEvent e: e.AddListener(() => Fire(null)); break;
-			case UnityEvent<bool> e: e.AddListener(v => Fire(v)); break;
-			case UnityEvent<float> e: e.AddListener(v => Fire(v)); break;
-			case UnityEvent<int> e: e.AddListener(v => Fire(v)); break;
-			case UnityEvent<string> e: e.AddListener(v => Fire(v)); break;
-		}
-	}
-
-	void Fire(object value)
-	{
-		var ms = target.GetType().GetMethods().Where(x => x.Name == method && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length);
-		var m = arg != null || value != null ? ms.Last() : ms.First();
-		var ps = m.GetParameters();
-		m.Invoke(target, ps.Length == 0 ? null : new[] { arg != null ? Convert.ChangeType(arg, ps[0].ParameterType) : value });
 	}
 }

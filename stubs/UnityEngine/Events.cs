@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events: UnityAction and UnityEvent with runtime listeners.
+// Stand-in for UnityEngine.Events: UnityAction and UnityEvent, whose listeners on objects Instantiate copies are re-pointed to the copies.
 using System;
 using System.Collections.Generic;
 
@@ -10,24 +10,30 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal abstract UnityEventBase Copy();
+        internal abstract UnityEventBase Copy(Dictionary<Object, Object> map);
     }
 
-    public class UnityEvent : UnityEventBase
+    // The listeners of an event. A copy made by Instantiate calls the copies of the listeners' targets, as Unity re-points persistent calls.
+    public abstract class UnityEventBase<D> : UnityEventBase where D : Delegate
     {
-        List<UnityAction> calls = new List<UnityAction>();
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
+        internal List<D> calls = new List<D>();
+        public void AddListener(D call) => calls.Add(call);
+        public void RemoveListener(D call) => calls.Remove(call);
+        internal override UnityEventBase Copy(Dictionary<Object, Object> map)
+        {
+            var e = (UnityEventBase<D>)MemberwiseClone();
+            e.calls = calls.ConvertAll(c => c.Target is Object o && map.TryGetValue(o, out var n) ? (D)Delegate.CreateDelegate(typeof(D), n, c.Method) : c);
+            return e;
+        }
+    }
+
+    public class UnityEvent : UnityEventBase<UnityAction>
+    {
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
-        internal override UnityEventBase Copy() { var e = (UnityEvent)MemberwiseClone(); e.calls = new List<UnityAction>(calls); return e; }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
-        List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
-        internal override UnityEventBase Copy() { var e = (UnityEvent<T0>)MemberwiseClone(); e.calls = new List<UnityAction<T0>>(calls); return e; }
     }
 }

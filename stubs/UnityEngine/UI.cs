@@ -9,6 +9,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : Behaviour
     {
         public Color color = Color.white;

@@ -386,7 +386,7 @@ public partial class DieRollView : MonoBehaviour
         var cg = new CharacterGenerator(chanceToHaveSkill);
 
         var cd = new CharacterData();
-        cd.Init(cg);
+        cd.Init(cg, false);
 
         var position = spawnPoint != null ? spawnPoint.localPosition : helpPointCenter.position;
         var newCC = Card.InstantiateCard(characterPrefab, position, helpPointCenter) as CharacterCard;
