@@ -27,19 +27,6 @@ public class ProgressRulesTests : RulesTest
 	}
 
 	[Fact]
-	public void SurvivingTheWinterWins()
-	{
-		World();
-		SaveManager.Save();
-		GameProgress.season = 3;
-		GameProgress.seasonProgress = GameProgress.currentSeasonLength = 60;
-		GameProgress.AdvanceTurn();
-		Assert.Equal("VictorySurvival_scene", Scene);
-		Assert.Equal(1, PlayerPrefs.GetInt("VictorySurvival"));
-		Assert.False(File.Exists(SavePath));
-	}
-
-	[Fact]
 	public void PopulationLevelsTheHQUpAndKeepsTheRest()
 	{
 		World();

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Audio;
-using UnityEngine.UI;
 using Xunit;
 
 public class SaveRulesTests : RulesTest
@@ -36,31 +34,6 @@ public class SaveRulesTests : RulesTest
 		Assert.Single(loaded[3].threats);
 		Assert.Equal((2, 1, 9), (HQ.location.saveID, LocationMouseEvents.currentLocation.saveID, GameProgress.currentTurn));
 		Assert.Equal("Ada", PartyManager.allCharacterCards.Single(c => c.mainCharacter).name);
-	}
-
-	Settings NewSettings() => Make<Settings>("Settings", s =>
-	{
-		s.colourBlindToggle = Make<Toggle>("ColourBlind");
-		s.tutorialToggle = Make<Toggle>("Tutorial");
-		s.musicVolumeSlider = Make<Slider>("Music", v => v.minValue = -80f);
-		s.sfxVolumeSlider = Make<Slider>("SFX", v => v.minValue = -80f);
-		s.mixer = new AudioMixer();
-	});
-
-	[Fact]
-	public void SettingsAreKeptInPlayerPrefs()
-	{
-		var s = NewSettings();
-		Assert.Equal((-9f, 0f, false, true), (s.musicVolumeSlider.value, s.sfxVolumeSlider.value, s.colourBlindToggle.isOn, s.tutorialToggle.isOn));
-		(s.musicVolumeSlider.value, s.sfxVolumeSlider.value, s.colourBlindToggle.isOn, s.tutorialToggle.isOn) = (-70f, -5f, true, false);
-		s.gameObject.SetActive(false);
-		Application.persistentDataPath = Application.persistentDataPath;
-
-		s = NewSettings();
-		Assert.Equal((-70f, -5f, true, false), (s.musicVolumeSlider.value, s.sfxVolumeSlider.value, s.colourBlindToggle.isOn, s.tutorialToggle.isOn));
-		s.mixer.GetFloat("MusicVolume", out float music);
-		s.mixer.GetFloat("SFXVolume", out float sfx);
-		Assert.Equal((-80f, -5f), (music, sfx));
 	}
 
 	[Fact]

@@ -15,6 +15,7 @@ public class GameStarter : MonoBehaviour
         PartyManager.allCharacterCards.Clear();
         saveStartingCharacter.UpdateCharacterData();
         Achiever.Init();
+        UniqueCrisisGeneration.usedCrises.Clear();
         AnalyticsEvents.NewGame();
         SaveManager.loadGame = false;
         SceneManager.LoadScene("Game_scene");
