@@ -238,6 +238,7 @@ public static class GameScene
 		// die roll view
 		var drv = Add<DieRollView>("DieRollView", canvas);
 		drv.gameObject.SetActive(false);
+		drv.dice = new List<Die>(); // a serialized list, empty as Unity's loader leaves it: a card held on the map asks it for the dice to hide
 		ui.dieRollView = drv.gameObject;
 		var dv = drv.transform;
 		drv.background = Image("Background", dv);

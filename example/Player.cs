@@ -17,11 +17,13 @@ public static class Player
 	static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 	static StringBuilder output;
 	static bool missed;
+	static int heard, opened;
 
 	const string Help = @"Commands:
   click NAME [N]        click an object (button, card, die, location...); N picks the N-th of several with that name
   hold NAME [N] [SECS]  press and hold (long press, default 1 s)
   drag NAME [N] DX      press, drag sideways by DX pixels, release
+  scroll DY             turn the mouse wheel by DY for one frame (zooms the map)
   key KEY               press a key (F5 saves, F9 loads; any KeyCode name)
   type NAME TEXT        type TEXT into an input field
   set NAME VALUE        set a slider (number), toggle (on/off) or dropdown (option text or number)
@@ -45,6 +47,15 @@ public static class Player
 				case "click": Press(rest, 0f, 0f); break;
 				case "hold": { var (r, secs) = Number(rest, 1f); Press(r, secs, 0f); break; }
 				case "drag": { var (r, dx) = Number(rest, float.NaN); if (float.IsNaN(dx)) { missed = true; Say("drag needs a distance: drag NAME DX"); } else Press(r, 0.2f, dx); break; }
+				case "scroll":
+					{
+						var (_, dy) = Number(rest, float.NaN);
+						if (float.IsNaN(dy)) { missed = true; Say("scroll needs the wheel's delta: scroll DY"); break; }
+						Input.mouseScrollDelta = new Vector2(0f, dy);
+						Step();
+						Input.mouseScrollDelta = Vector2.zero;
+						break;
+					}
 				case "key":
 					if (Enum.TryParse(rest, true, out KeyCode key)) { Input.SetKeyDown(key); Step(); }
 					else { missed = true; Say("No key named " + rest); }
@@ -154,6 +165,9 @@ public static class Player
 			}
 		}
 		else Run(held);
+		// what the press brought up shows only while held: the release puts an expanded card away
+		if (CardExpander.expandedCard != null)
+			foreach (var line in Lines(CardExpander.instance.gameObject, "")) Say(line);
 		Input.SetMouseButton(0, false);
 		if (!g.activeInHierarchy) { Step(); return; }
 		foreach (var h in Handlers<IPointerUpHandler>(g)) h.OnPointerUp(Pointer(g, Vector2.zero));
@@ -272,6 +286,13 @@ public static class Player
 		foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
 			foreach (var line in Lines(root.gameObject, "")) Say(line);
 		if (SceneManager.GetActiveScene().name == "Game_scene") State();
+		// what the player heard and which links opened since the last look
+		var sounds = AudioSource.playedClips.Skip(heard).Select(c => c.name).ToList();
+		var links = Application.openedURLs.Skip(opened).ToList();
+		heard += sounds.Count;
+		opened += links.Count;
+		if (sounds.Count > 0) Say("-- heard: " + string.Join(", ", sounds));
+		foreach (var url in links) Say("-- opened link: " + url);
 	}
 
 	static List<string> Lines(GameObject g, string indent)
@@ -353,11 +374,28 @@ public static class Player
 		if (c is QuestCard q) s.Append(" " + Quote(q.questText.text));
 		if (c is CharacterCard ch && ch.data != null) s.Append(" dice " + string.Join(",", ch.data.dieIcons ?? new string[0]) + (ch.data.dieIcons2 != null ? " / " + string.Join(",", ch.data.dieIcons2) : ""));
 		if (CardExpander.expandedCard == c.transform) s.Append(" (expanded)");
+		if (Picking(c)) s.Append(" (pick)");
 		return s.ToString();
 	}
 
+	// A card the game highlights while it waits for the player to choose one: a survivor in CharacterSelection, another card in CardSelection.
+	static bool Picking(Card c)
+	{
+		if (c is CharacterCard) return c.selectable && Waiting("CharacterSelection");
+		var outline = c.GetComponent<CardOutline>();
+		return outline != null && outline.image.enabled && Waiting("CardSelection");
+	}
+
+	// Whether a running coroutine is inside the game's routine of that name.
+	static bool Waiting(string routine) =>
+		((System.Collections.IEnumerable)typeof(EngineHost).GetField("coroutines", Inner).GetValue(null)).Cast<object>()
+			.Any(co => ((System.Collections.IEnumerable)co.GetType().GetField("stack", Inner).GetValue(co)).Cast<object>().Any(e => e.GetType().Name.StartsWith("<" + routine + ">")));
+
 	static void State()
 	{
+		var cam = Camera.main.transform.position;
+		Say("-- camera at (" + string.Join(", ", new[] { cam.x, cam.y, cam.z }.Select(v => v.ToString("0.0", CultureInfo.InvariantCulture)))
+			+ "), zoom " + CameraControl.zoomLevel.ToString("0.00", CultureInfo.InvariantCulture));
 		Say("-- turn " + GameProgress.currentTurn + ", season " + GameProgress.seasonName + " (" + GameProgress.seasonProgress + "/" + GameProgress.currentSeasonLength + "), food " + GameProgress.food
 			+ ", HQ level " + GameProgress.HQLevel + ", population " + GameProgress.currentPopulation + "/" + GameProgress.maxPopulation + ", failed crises " + GameProgress.failedCrises);
 		foreach (var q in new[] { GameProgress.currentQuestLine1, GameProgress.currentQuestLine2 }.Where(q => q != null))

@@ -77,7 +77,7 @@ public static class SceneKit
 			{
 				var n = m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value;
 				names.Add(n);
-				foreach (var p in new[] { "Item", "Injury", "Threat", "Crisis", "Development", "Location", "Explore" }) names.Add(p + "_" + n);
+				foreach (var p in new[] { "Item", "Injury", "Threat", "Crisis", "Development", "Location", "Explore", "Icon" }) names.Add(p + "_" + n);
 			}
 		var sm = (parent == null ? Root("SpriteManager").gameObject : Obj("SpriteManager", parent)).AddComponent<SpriteManager>();
 		sm.spriteList = names.GroupBy(n => n.ToLowerInvariant()).Select(g => Sprite(g.First())).ToList();
