@@ -13,6 +13,7 @@ public class MapJobsTests : PlayTest
 		var cards = inspector.cardParent.GetComponentsInChildren<Card>();
 		Assert.Equal(Here.searches.Count, cards.OfType<SearchCard>().Count());
 		Assert.Equal(Here.objectives.Select(o => o.name), cards.OfType<ObjectiveCard>().Select(c => c.TitleText));
+		Assert.Equal(Here.objectives.Select(o => (o.tagExplore, o.tagRest)), cards.OfType<ObjectiveCard>().Select(c => (c.TagExplore, c.TagRest)));
 		var explore = JSON.Parse(Resources.Load<TextAsset>("LocationContents/" + Here.locationText).text)["Explore"];
 		Assert.Equal(new[] { "Book", "Character", "Food", "Item" }.Where(k => explore[k].AsInt >= 4).Select(k => "Icon_" + k),
 			inspector.lootIconParent.GetComponentsInChildren<UnityEngine.UI.Image>().Select(i => i.sprite.name));

@@ -47,4 +47,18 @@ public class TurnJobsTests : PlayTest
 		Assert.Equal(Color.red, CrisisCounter.instance.crisisLights[0].color);
 		Assert.Equal(2, GameProgress.currentTurn);
 	}
+
+	[Fact]
+	public void BoonsPayTheHQAndANewBoonJoinsItsDeck()
+	{
+		HQ.developments.Add(new Development { name = "Workshop", type = "Boon", rewardType = "Item", rewardAmount = 1, countdown = 4, maxCountdown = 4 });
+		GameProgress.developmentChance = GameProgress.developmentBoonChance = 100f;
+		GameProgress.hqLeveledUp = true;
+		Faces("Empty");
+		Go(Cleared(Here), "Rest");
+		Do("click Continue");
+		for (int i = 0; i < 20 && !Drv.hqLevelUpPopup.gameObject.activeSelf; i++) { Do("click SkipTweens"); Do("click Background"); }
+		Assert.Equal(1, UI.instance.hq.SupplyItems);
+		Assert.Equal(2, HQ.boonDeck.Count(c => c != null && c.transform.parent == UI.instance.hq.boostParent));
+	}
 }

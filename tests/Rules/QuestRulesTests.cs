@@ -44,6 +44,18 @@ public class QuestRulesTests : RulesTest
 	}
 
 	[Fact]
+	public void APathKeepsTheObjectivesListedBeforeIt()
+	{
+		World();
+		locs.ForEach(l => l.objectives.Clear());
+		var quest = new Quest { quest = SimpleJSON.JSON.Parse(@"{""Objectives"":[{""Name"":""Heal"",""Location"":""Hospital""},
+			{""Name"":""Lay Cable"",""Location"":""Path"",""LocationStart"":""Apartment"",""LocationEnd"":""Camping Grounds""}]}") };
+		typeof(Quest).GetMethod("CreateObjectives", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(quest, null);
+		Assert.Equal(new[] { "Heal", "Lay Cable", "Lay Cable", "Lay Cable" }, quest.objectives.Select(o => o.name));
+		Assert.Equal(quest.objectives, locs.SelectMany(l => l.objectives).OrderBy(o => o.name));
+	}
+
+	[Fact]
 	public void TheFirstProjectLineWinsWhenItsLastQuestIsDone()
 	{
 		World();

@@ -9,8 +9,8 @@ public class ObjectiveCard : ActionCard {
         data = objective;
 
         TitleText = objective.name;
-		TagExplore = true;
-		TagRest = false;
+		TagExplore = objective.tagExplore;
+		TagRest = objective.tagRest;
 		CountdownText = objective.countdown.ToString();
         
 		inputs = new string[objective.inputs.Count];

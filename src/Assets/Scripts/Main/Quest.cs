@@ -155,7 +155,7 @@ public class Quest {
 				if(startingLocation != null
 				   && endingLocation != null)
 				{
-					objectives.Clear();
+					objectives.Remove(o);
 					// This objective is for a series
 					PathFinder pathFinder = new PathFinder(startingLocation, endingLocation);
 

@@ -251,6 +251,7 @@ public partial class DieRollView : MonoBehaviour
 
         hq.SupplyCharacters += chars;
         hq.SupplyFood += foodCards;
+        hq.SupplyItems += items;
 
         foreach (Card c in searchedCards)
         {
@@ -514,6 +515,7 @@ public partial class DieRollView : MonoBehaviour
                 yield return card.transform.DOScale(Vector3.zero, cardTweenTime).WaitForCompletion();
                 Destroy(card.output1Parent.gameObject);
                 Destroy(card.output2Parent.gameObject);
+                Destroy(card.gameObject);
             }
             else
             {
@@ -530,7 +532,6 @@ public partial class DieRollView : MonoBehaviour
                 hq.SortBoonDeck();
                 yield return new WaitForSeconds(1.0f);
             }
-            Destroy(card.gameObject);
         }
     }
 
