@@ -40,7 +40,7 @@ public class CharacterData  {
 	}
 
 	public bool IsMainCharacter() {
-		return !(dieIcons2 == null);
+		return dieIcons2 != null;
 	}
 
 	public void GiveBook (Book newBook) {

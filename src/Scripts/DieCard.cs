@@ -74,7 +74,7 @@ public class DieCard : Card {
 
 		// input icons
 		for (int i = 0; i < inputs.Length; i++) {
-			GameObject iconObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject iconObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
 			iconObject.GetComponent<Image>().sprite = SpriteManager.GetSprite("Icon_" + inputUse[i] + inputs[i]);
 			iconObject.GetComponent<Image>().color = ColorManager.GetColor(inputs[i]);
 			iconObject.transform.SetParent(inputParent);
@@ -84,7 +84,7 @@ public class DieCard : Card {
 
 		// output icons
 		for (int i = 0; i < outputs.Length; i++) {
-			GameObject iconObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject iconObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
 			iconObject.GetComponent<Image>().sprite = SpriteManager.GetSprite("Icon_" + outputs[i]);
 			iconObject.GetComponent<Image>().color = ColorManager.GetColor(outputs[i]);
 			iconObject.transform.SetParent(outputParent);
@@ -95,7 +95,7 @@ public class DieCard : Card {
 		// negatives
 		if (negatives != null) {
 			if (negativeTrigger != "None" && negativeTrigger.Length > 0 && negativeTrigger != negativeType) {
-				GameObject rerollObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject rerollObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
 				rerollObject.GetComponent<Image>().sprite = SpriteManager.GetSprite("Icon_Roll" + negativeTrigger);
 				rerollObject.GetComponent<Image>().color = ColorManager.GetColor(negativeTrigger);
 				rerollObject.transform.SetParent(negativeParent);
@@ -103,7 +103,7 @@ public class DieCard : Card {
 			}
 
 			for (int i = 0; i < negatives.Length; i++) {
-				GameObject iconObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject iconObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
 				string image;
 				if (negativeType.Length > 0) 
 				{

@@ -250,7 +250,7 @@ public static class GameProgress
 
     public static float GetSeasonRotation()
     {
-        rotation = (float)(season * 90f + 90f/(float)seasonLength[season] * seasonProgress - 135f) * -1f;
+        rotation = (season * 90f + 90f/(float)seasonLength[season] * seasonProgress - 135f) * -1f;
         if(float.IsNaN(rotation))
         {
             return 135f;

@@ -46,7 +46,7 @@ public class InjuryCardBack : MonoBehaviour {
 		negativeTrigger = injury.negativeTrigger;
 		if (negatives != null) {
 			if (negativeTrigger != "None" && negativeTrigger.Length > 0 && negativeTrigger != negativeType) {
-				GameObject rerollObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject rerollObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
 				rerollObject.GetComponent<Image>().sprite = SpriteManager.GetSprite("Icon_Roll" + negativeTrigger);
 				rerollObject.GetComponent<Image>().color = ColorManager.GetColor(negativeTrigger);
 				rerollObject.transform.SetParent(negativeParent);
@@ -54,7 +54,7 @@ public class InjuryCardBack : MonoBehaviour {
 			}
 
 			for (int i = 0; i < negatives.Length; i++) {
-				GameObject iconObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject iconObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
 				string image;
 				if (negativeType.Length > 0) image = "Icon_One" + negativeType + "IsSpent";
 				else image = "Icon_" + negatives[i];

@@ -78,8 +78,7 @@ public class SaveManager : MonoBehaviour
         {
             SharpSerializer serializer = new SharpSerializer();
 
-            SaveData saveData = serializer.Deserialize(path) as SaveData;        
-            return saveData;
+            return serializer.Deserialize(path) as SaveData;
         }
         else return null;
     }
@@ -105,7 +104,7 @@ public class SaveManager : MonoBehaviour
 
         foreach(SaveLocation sl in saveData.locations)
         {
-            GameObject locationGo = Instantiate(locationPrefab, sl.position.vector3, Quaternion.identity) as GameObject;
+            GameObject locationGo = Instantiate(locationPrefab, sl.position.vector3, Quaternion.identity);
             locationGo.name = "Location " + sl.saveID + " - " + sl.locationText;
             Location location = locationGo.GetComponent<Location>();
             location.Load(sl);

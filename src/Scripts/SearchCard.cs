@@ -36,7 +36,7 @@ public class SearchCard : ActionCard {
 	}
 
 	public void ShowExplosion() {
-		GameObject explosionObject = Instantiate(explosionPrefab, transform.position, Quaternion.identity) as GameObject;
+		Instantiate(explosionPrefab, transform.position, Quaternion.identity);
 		Destroy(spark);
 	}
 }

@@ -233,7 +233,7 @@ public class Region : MonoBehaviour
         float sx = Random.Range(-randomOffset, randomOffset);
         float sy = Random.Range(-randomOffset, randomOffset);
         var spawnpos = new Vector3(ls.transform.position.x + sx, ls.transform.position.y + sy, ls.transform.position.z - 0.5f);
-        GameObject loc = Instantiate(locationPrefab, spawnpos, Quaternion.identity) as GameObject;
+        GameObject loc = Instantiate(locationPrefab, spawnpos, Quaternion.identity);
         loc.transform.SetParent(transform);
         loc.transform.name = gameObject.transform.name + " " + type;
         var location = loc.GetComponent<Location>();
