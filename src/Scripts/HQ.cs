@@ -281,7 +281,7 @@ public class HQ : MonoBehaviour {
         return devBoonScaleSequence;
     }
 
-    public Sequence PopulationCrisis (float originalPopulationPerce) {
+    public Sequence PopulationCrisis (float originalPopulationPercentage) {
         Sequence popCrisisSequence = DOTween.Sequence();
         popCrisisSequence.SetId("skippable");
 
@@ -291,7 +291,7 @@ public class HQ : MonoBehaviour {
         
         popCrisisSequence.Join(DOTween.To(x =>
         PopulationTextAnimation = (int)x,
-        originalPopulationPerce,
+        originalPopulationPercentage,
         GameProgress.populationPercentage, 0.5f));
 
         return popCrisisSequence;
@@ -299,29 +299,29 @@ public class HQ : MonoBehaviour {
 
     public Sequence IncreaseHQPopulationAnimation (int populationAdded) {
         int originalHQLevel = GameProgress.HQLevel;
-        float originalPopulationPerce = GameProgress.populationPercentage;
+        float originalPopulationPercentage = GameProgress.populationPercentage;
         GameProgress.AddPopulationToHQ(populationAdded);
         int newHQLevel = GameProgress.HQLevel;
 
-        Sequence growPopulationSequnce = DOTween.Sequence();
-        growPopulationSequnce.SetId("skippable");
+        Sequence growPopulationSequence = DOTween.Sequence();
+        growPopulationSequence.SetId("skippable");
 
-        growPopulationSequnce.Append(HQLights[newHQLevel].DOColor(Color.white, 0.4f).SetLoops(2, LoopType.Yoyo));
+        growPopulationSequence.Append(HQLights[newHQLevel].DOColor(Color.white, 0.4f).SetLoops(2, LoopType.Yoyo));
         
         if (newHQLevel > originalHQLevel) {
-            growPopulationSequnce.Join(HQLights[originalHQLevel].DOFillAmount(1, 0.25f));
-            growPopulationSequnce.Append(HQLights[newHQLevel].DOFillAmount(GameProgress.populationPercentage / 100, 0.25f));
+            growPopulationSequence.Join(HQLights[originalHQLevel].DOFillAmount(1, 0.25f));
+            growPopulationSequence.Append(HQLights[newHQLevel].DOFillAmount(GameProgress.populationPercentage / 100, 0.25f));
         }
         else {
-            growPopulationSequnce.Join(HQLights[newHQLevel].DOFillAmount(GameProgress.populationPercentage / 100, 0.25f));
+            growPopulationSequence.Join(HQLights[newHQLevel].DOFillAmount(GameProgress.populationPercentage / 100, 0.25f));
         }
 
-        growPopulationSequnce.Join(DOTween.To(x =>
+        growPopulationSequence.Join(DOTween.To(x =>
         PopulationTextAnimation = (int)x,
-        originalPopulationPerce,
+        originalPopulationPercentage,
         GameProgress.populationPercentage, 0.5f));
 
-        return growPopulationSequnce;
+        return growPopulationSequence;
     }
 
     public Sequence SortBoonDeck () {

@@ -13,7 +13,7 @@ public class HQLevelUpPopup : MonoBehaviour {
     List<DevelopmentCard> boonCards;
     void OnEnable () {
         TextAsset asset = Resources.Load("HQLevelUpRewards") as TextAsset;
-        var N = JSON.Parse(asset.text);
+        var json = JSON.Parse(asset.text);
 
         selectedBoonCard = null;
         boonCards = new List<DevelopmentCard>();
@@ -21,35 +21,35 @@ public class HQLevelUpPopup : MonoBehaviour {
 
         int levelIndex = GameProgress.HQLevel - 1;
 
-        Development d = new Development();
-        d.Init(false);
-        d.name = "Garden";
-        d.countdown = N["Levels"][levelIndex]["Food"]["Countdown"].AsInt;
-        d.maxCountdown = d.countdown;
-        d.rewardType = "Food";
-        d.rewardAmount = N["Levels"][levelIndex]["Food"]["Amount"].AsInt;
+        Development garden = new Development();
+        garden.Init(false);
+        garden.name = "Garden";
+        garden.countdown = json["Levels"][levelIndex]["Food"]["Countdown"].AsInt;
+        garden.maxCountdown = garden.countdown;
+        garden.rewardType = "Food";
+        garden.rewardAmount = json["Levels"][levelIndex]["Food"]["Amount"].AsInt;
 
-        boons.Add(d);
+        boons.Add(garden);
 
-        Development d2 = new Development();
-        d2.Init(false);
-        d2.name = "Commons";
-        d2.countdown = N["Levels"][levelIndex]["Character"]["Countdown"].AsInt;
-        d2.maxCountdown = d2.countdown;
-        d2.rewardType = "Character";
-        d2.rewardAmount = N["Levels"][levelIndex]["Character"]["Amount"].AsInt;
+        Development commons = new Development();
+        commons.Init(false);
+        commons.name = "Commons";
+        commons.countdown = json["Levels"][levelIndex]["Character"]["Countdown"].AsInt;
+        commons.maxCountdown = commons.countdown;
+        commons.rewardType = "Character";
+        commons.rewardAmount = json["Levels"][levelIndex]["Character"]["Amount"].AsInt;
         
-        boons.Add(d2);
+        boons.Add(commons);
 
-        Development d3 = new Development();
-        d3.Init(false);
-        d3.name = "Workshop";
-        d3.countdown = N["Levels"][levelIndex]["Item"]["Countdown"].AsInt;
-        d3.maxCountdown = d3.countdown;
-        d3.rewardType = "Item";
-        d3.rewardAmount = N["Levels"][levelIndex]["Item"]["Amount"].AsInt;
+        Development workshop = new Development();
+        workshop.Init(false);
+        workshop.name = "Workshop";
+        workshop.countdown = json["Levels"][levelIndex]["Item"]["Countdown"].AsInt;
+        workshop.maxCountdown = workshop.countdown;
+        workshop.rewardType = "Item";
+        workshop.rewardAmount = json["Levels"][levelIndex]["Item"]["Amount"].AsInt;
 
-        boons.Add(d3);
+        boons.Add(workshop);
 
         float spacingX = -250;
         for (int i = 0; i < 3; i++) {

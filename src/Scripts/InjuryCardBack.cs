@@ -35,15 +35,15 @@ public class InjuryCardBack : MonoBehaviour {
 
 	public void Init () {
 		// back
-		InjuryCard injury = GetComponent<InjuryCard>();
-		TitleText = injury.data.name;
-		CountdownText = injury.CountdownText;
+		InjuryCard injuryCard = GetComponent<InjuryCard>();
+		TitleText = injuryCard.data.name;
+		CountdownText = injuryCard.CountdownText;
 
-		SetIllustration("Injury", injury.data.name);
+		SetIllustration("Injury", injuryCard.data.name);
 
-		negativeType = injury.negativeType;
-		negatives = injury.negatives;
-		negativeTrigger = injury.negativeTrigger;
+		negativeType = injuryCard.negativeType;
+		negatives = injuryCard.negatives;
+		negativeTrigger = injuryCard.negativeTrigger;
 		if (negatives != null) {
 			if (negativeTrigger != "None" && negativeTrigger.Length > 0 && negativeTrigger != negativeType) {
 				GameObject rerollObject = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);

@@ -35,11 +35,11 @@ public class Intro : MonoBehaviour {
 		
 		fadeSequence.Join(blackBackground.DOFade(0, 2));
 
-		int i2 = 1;
+		int sortingOrder = 1;
 		foreach (SpriteRenderer image in posters) {
-			image.sortingOrder = i2;
+			image.sortingOrder = sortingOrder;
 			image.color = new Color(1, 1, 1, 0);
-			i2++;
+			sortingOrder++;
 		}
 		
 		fadeSequence.Append(blackBackground.DOFade(1, 2));

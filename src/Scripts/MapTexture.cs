@@ -13,8 +13,8 @@ public class MapTexture : MonoBehaviour
 
     public static void ChangeMapTexture(int i)
     {
-        MeshRenderer m = instance.GetComponent<MeshRenderer>();
-        m.material.mainTexture = instance.textureList[i];
+        MeshRenderer meshRenderer = instance.GetComponent<MeshRenderer>();
+        meshRenderer.material.mainTexture = instance.textureList[i];
     }
 
 

@@ -7,7 +7,7 @@ public class MenuMusic : MonoBehaviour
     private static MenuMusic musicInstance;
 
     public AudioMixer mixer;
-    int muteTreshold = -60;
+    int muteThreshold = -60;
 
     public static MenuMusic instance
     {
@@ -37,11 +37,11 @@ public class MenuMusic : MonoBehaviour
 
         mixer.SetFloat("MusicVolume", PlayerPrefs.GetFloat("musicVolume"));
         mixer.SetFloat("SFXVolume", PlayerPrefs.GetFloat("sfxVolume"));
-        if(PlayerPrefs.GetFloat("musicVolume") <= muteTreshold)
+        if(PlayerPrefs.GetFloat("musicVolume") <= muteThreshold)
         {
             mixer.SetFloat("MusicVolume", -80f);
         }
-        if(PlayerPrefs.GetFloat("sfxVolume") <= muteTreshold)
+        if(PlayerPrefs.GetFloat("sfxVolume") <= muteThreshold)
         {
             mixer.SetFloat("SFXVolume", -80f);
         }

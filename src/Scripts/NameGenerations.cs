@@ -18,14 +18,14 @@ public class NameGenerations : MonoBehaviour {
 		List<string> maleNames = maleNamesAsset.text.Split(delimiters, System.StringSplitOptions.RemoveEmptyEntries).ToList();
 		List<string> femaleNames = femaleNamesAsset.text.Split(delimiters, System.StringSplitOptions.RemoveEmptyEntries).ToList();
 
-		GameObject[] generations = GameObject.FindGameObjectsWithTag("Character");
-		foreach (GameObject generation in generations) {
-			Character generator = generation.GetComponent<Character>();
-			if (generator.gender == "Male") {
-				generator.Name = Generate(maleNames);
+		GameObject[] characterObjects = GameObject.FindGameObjectsWithTag("Character");
+		foreach (GameObject characterObject in characterObjects) {
+			Character character = characterObject.GetComponent<Character>();
+			if (character.gender == "Male") {
+				character.Name = Generate(maleNames);
 			}
 			else {
-				generator.Name = Generate(femaleNames);
+				character.Name = Generate(femaleNames);
 			}
 		}
 	}

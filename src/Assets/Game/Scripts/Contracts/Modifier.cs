@@ -104,27 +104,27 @@ public class Modifier
         int outputAmount = outputNode["Amount"].AsInt;
         for (int i = 1; i <= outputAmount; i++)
         {
-            string type = "Types" + i;
+            string typesKey = "Types" + i;
             Randomizer<string> rand = new Randomizer<string>();
-            rand.Add("Combat", outputNode[type]["Combat"].AsInt);
-            rand.Add("Production", outputNode[type]["Production"].AsInt);
-            rand.Add("Life", outputNode[type]["Life"].AsInt);
-            rand.Add("Learning", outputNode[type]["Learning"].AsInt);
+            rand.Add("Combat", outputNode[typesKey]["Combat"].AsInt);
+            rand.Add("Production", outputNode[typesKey]["Production"].AsInt);
+            rand.Add("Life", outputNode[typesKey]["Life"].AsInt);
+            rand.Add("Learning", outputNode[typesKey]["Learning"].AsInt);
             outputs.Add(rand.Result());
         }
 
         int totalInputs = outputAmount;
 
-        string type2 = "Input" + totalInputs;
-        JSONNode inputNode = RandomJSON.RandomNode(json[type2]);
+        string inputKey = "Input" + totalInputs;
+        JSONNode inputNode = RandomJSON.RandomNode(json[inputKey]);
         for (int i = 1; i <= totalInputs; i++)
         {
-            string type = "Types" + i;
+            string typesKey = "Types" + i;
             Randomizer<string> rand = new Randomizer<string>();
-            rand.Add("Combat", inputNode[type]["Combat"].AsInt);
-            rand.Add("Production", inputNode[type]["Production"].AsInt);
-            rand.Add("Life", inputNode[type]["Life"].AsInt);
-            rand.Add("Learning", inputNode[type]["Learning"].AsInt);
+            rand.Add("Combat", inputNode[typesKey]["Combat"].AsInt);
+            rand.Add("Production", inputNode[typesKey]["Production"].AsInt);
+            rand.Add("Life", inputNode[typesKey]["Life"].AsInt);
+            rand.Add("Learning", inputNode[typesKey]["Learning"].AsInt);
             inputs.Add(rand.Result());
             inputUse.Add(inputNode["Use"].Value);
         }
