@@ -26,15 +26,15 @@ public class Book
 		name = RandomJSON.RandomItem("Book");
 		
 		TextAsset textAsset = Resources.Load("Items/Book") as TextAsset;
-		var N = JSON.Parse(textAsset.text);
+		var json = JSON.Parse(textAsset.text);
 		
 		skill = new Modifier();
 		skill.Init("Skill");
 		
 		if(skill.action == "Reroll")
 		{
-			var RerollCD = RandomJSON.RandomNode(N["RerollCD"]);
-			countdown = RerollCD["Amount"].AsInt;
+			var countdownNode = RandomJSON.RandomNode(json["RerollCD"]);
+			countdown = countdownNode["Amount"].AsInt;
 		}
 		else
 		{
@@ -55,8 +55,8 @@ public class Book
 					nodeString = "2To2CD";
 			}
 		
-			var _CD = RandomJSON.RandomNode(N[nodeString]);
-			countdown = _CD["Amount"].AsInt;
+			var countdownNode = RandomJSON.RandomNode(json[nodeString]);
+			countdown = countdownNode["Amount"].AsInt;
 		}
 		
 		Randomizer<string> inputGen = new Randomizer<string>();

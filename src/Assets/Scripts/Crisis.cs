@@ -44,16 +44,16 @@ public class Crisis
 	public void Generate()
 	{
 		TextAsset textAsset = Resources.Load("Items/CommonCrisis") as TextAsset;
-		var N = JSON.Parse(textAsset.text);
+		var json = JSON.Parse(textAsset.text);
 		
-		var Loss = RandomJSON.RandomNode(N["Loss"]);
-		lossType = Loss["Type"].Value;
-		name = Loss["Name"].Value;
-		tagExplore = Loss["Explore"].AsBool;
-		tagRest = Loss["Rest"].AsBool;
+		var lossNode = RandomJSON.RandomNode(json["Loss"]);
+		lossType = lossNode["Type"].Value;
+		name = lossNode["Name"].Value;
+		tagExplore = lossNode["Explore"].AsBool;
+		tagRest = lossNode["Rest"].AsBool;
 
-		var _Amounts = RandomJSON.RandomNode(Loss["Amounts"]);
-		lossAmount = _Amounts["Amount"].AsInt;
+		var amountNode = RandomJSON.RandomNode(lossNode["Amounts"]);
+		lossAmount = amountNode["Amount"].AsInt;
 		
 		switch(lossType)
 		{
@@ -74,23 +74,23 @@ public class Crisis
 				break;
 		}
 		
-		var _Move = RandomJSON.RandomNode(N["Move"]);
-		move = _Move["Amount"].AsInt;
+		var moveNode = RandomJSON.RandomNode(json["Move"]);
+		move = moveNode["Amount"].AsInt;
 		
-		var Inputs = RandomJSON.RandomNode(N["Inputs"]);
-		int inputCount = Inputs["Amount"].AsInt;
+		var inputsNode = RandomJSON.RandomNode(json["Inputs"]);
+		int inputCount = inputsNode["Amount"].AsInt;
 		
 		for(int i = 0; i < inputCount; i++)
 		{
-			var _Input = RandomJSON.RandomNode(N["InputTypes"]);
-			var node = _Input["Type"].Value;
-			inputs.Add(node);
+			var inputTypeNode = RandomJSON.RandomNode(json["InputTypes"]);
+			var inputType = inputTypeNode["Type"].Value;
+			inputs.Add(inputType);
 		}
 
 		countdown = 6 + move + inputCount;
 		maxCountdown = countdown;
-		resetCountdown = N["ResetCountdown"].AsBool;
-		autoReduceCountdown = N["AutoReduceCountdown"].AsBool;
+		resetCountdown = json["ResetCountdown"].AsBool;
+		autoReduceCountdown = json["AutoReduceCountdown"].AsBool;
 	}
 
 	public static void MoveToParty()

@@ -49,34 +49,34 @@ public static class IllustrationManager
     {
 		if(gender == "Male")
 		{
-			int i = availableMaleIllustrations[availableMaleIllustrations.Count - 1];
-			availableMaleIllustrations.Remove(i);
-			availableMaleIllustrations.Insert(0, i);
+			int illustrationNumber = availableMaleIllustrations[availableMaleIllustrations.Count - 1];
+			availableMaleIllustrations.Remove(illustrationNumber);
+			availableMaleIllustrations.Insert(0, illustrationNumber);
 
-			return i;
+			return illustrationNumber;
 		}
 		else
 		{
-			int i = availableFemaleIllustrations[availableFemaleIllustrations.Count - 1];
-			availableFemaleIllustrations.Remove(i);
-			availableFemaleIllustrations.Insert(0, i);
+			int illustrationNumber = availableFemaleIllustrations[availableFemaleIllustrations.Count - 1];
+			availableFemaleIllustrations.Remove(illustrationNumber);
+			availableFemaleIllustrations.Insert(0, illustrationNumber);
 
-			return i;
+			return illustrationNumber;
 		}
     }
     
     public static Sprite GetSprite(string gender, int illustrationNumber)
     {
         Sprite sprite;
-        int i = illustrationNumber - 1;
+        int index = illustrationNumber - 1;
         
         if(gender == "Male")
         {
-            sprite = maleSprites[i];
+            sprite = maleSprites[index];
         }
         else
         {
-            sprite = femaleSprites[i];
+            sprite = femaleSprites[index];
         }
         
         return sprite;

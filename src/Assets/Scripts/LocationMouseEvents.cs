@@ -32,9 +32,9 @@ public class LocationMouseEvents : MonoBehaviour
         {
             if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId)) return;
         }
-        Location l = GetComponent<Location>();
+        Location location = GetComponent<Location>();
 
         locationInspector.gameObject.SetActive(true);
-        locationInspector.Init(l);
+        locationInspector.Init(location);
     }
 }

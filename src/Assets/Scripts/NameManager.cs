@@ -36,15 +36,15 @@ public static class NameManager
     {
 		if(gender == "Male")
 		{
-			string n = availableMaleNames[Random.Range(0, availableMaleNames.Count)];
-			availableMaleNames.Remove(n);
-			return n;
+			string name = availableMaleNames[Random.Range(0, availableMaleNames.Count)];
+			availableMaleNames.Remove(name);
+			return name;
 		}
 		else
 		{
-			string n = availableFemaleNames[Random.Range(0, availableFemaleNames.Count)];
-			availableFemaleNames.Remove(n);
-			return n;
+			string name = availableFemaleNames[Random.Range(0, availableFemaleNames.Count)];
+			availableFemaleNames.Remove(name);
+			return name;
 		}
     }
 }

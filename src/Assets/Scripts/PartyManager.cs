@@ -20,11 +20,11 @@ public static class PartyManager
     
     public static SaveParty Save()
     {
-		SaveParty s = new SaveParty();
-		s.characters = allCharacterCards;
-		s.locationID = LocationMouseEvents.currentLocation.saveID;
+		SaveParty party = new SaveParty();
+		party.characters = allCharacterCards;
+		party.locationID = LocationMouseEvents.currentLocation.saveID;
 		
-		return s;
+		return party;
     }
 
 	public static void RemoveNewCharacterTraits()
@@ -76,11 +76,11 @@ public static class PartyManager
 		return books;
 	}
 
-	public static void RemoveBook(Book b)
+	public static void RemoveBook(Book book)
 	{
 		foreach(CharacterData c in allCharacterCards)
 		{
-			if(c.book == b)
+			if(c.book == book)
 				c.book = null;
 		}
 	}
@@ -98,11 +98,11 @@ public static class PartyManager
 		return injuries;
 	}
 
-	public static void RemoveInjury(Injury i)
+	public static void RemoveInjury(Injury injury)
 	{
 		foreach(CharacterData c in allCharacterCards)
 		{
-			if(c.injury == i)
+			if(c.injury == injury)
 				c.injury = null;
 		}
 	}
@@ -113,13 +113,13 @@ public static class PartyManager
 		
 		foreach(CharacterData c in allCharacterCards)
 		{
-			string[] d = c.dieIcons;
-			string[] d2 = c.dieIcons2;
+			string[] dieIcons = c.dieIcons;
+			string[] dieIcons2 = c.dieIcons2;
 			
-			if(d != null)
-				dice.Add(d);
-			if(d2 != null)
-				dice.Add(d2);
+			if(dieIcons != null)
+				dice.Add(dieIcons);
+			if(dieIcons2 != null)
+				dice.Add(dieIcons2);
 		}
 		
 		return dice;

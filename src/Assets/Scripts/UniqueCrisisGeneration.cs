@@ -16,13 +16,13 @@ public static class UniqueCrisisGeneration
 	public static Crisis Generate(ref string name, ref string text, ref string effect, ref string illustration)
 	{
 		TextAsset textAsset = Resources.Load("Items/UniqueCrisis") as TextAsset;
-		JSONNode N = JSON.Parse(textAsset.text)["Crises"];
+		JSONNode crises = JSON.Parse(textAsset.text)["Crises"];
 
 		List<JSONNode> unused = new List<JSONNode>();
-		for(int i = 0; i < N.Count; i++)
+		for(int i = 0; i < crises.Count; i++)
 		{
-			if(!usedCrises.Contains(N[i]["Id"].Value))
-				unused.Add(N[i]);
+			if(!usedCrises.Contains(crises[i]["Id"].Value))
+				unused.Add(crises[i]);
 		}
 
 		// Each unique crisis comes once a game; after that a common crisis comes instead.
@@ -33,34 +33,34 @@ public static class UniqueCrisisGeneration
 			return common;
 		}
 
-		JSONNode U = unused.SelectRandom();
-		string id = U["Id"].Value;
+		JSONNode crisisNode = unused.SelectRandom();
+		string id = crisisNode["Id"].Value;
 		usedCrises.Add(id);
 
-		name = Localize(U, "Name");
-		text = Localize(U, "Text");
-		effect = Localize(U, "Effect");
-		illustration = U["Illustration"].Value;
+		name = Localize(crisisNode, "Name");
+		text = Localize(crisisNode, "Text");
+		effect = Localize(crisisNode, "Effect");
+		illustration = crisisNode["Illustration"].Value;
 
 		Crisis c = null;
 		Location location = null;
-		if(U["Place"].Value.Length > 0)
+		if(crisisNode["Place"].Value.Length > 0)
 		{
 			c = new Crisis();
 			c.name = id;
 			c.illustrationName = id;
-			c.lossType = U["LossType"].Value;
-			c.lossAmount = U["LossAmount"].AsInt;
-			c.move = U["Move"].AsInt;
-			c.countdown = U["Countdown"].AsInt;
+			c.lossType = crisisNode["LossType"].Value;
+			c.lossAmount = crisisNode["LossAmount"].AsInt;
+			c.move = crisisNode["Move"].AsInt;
+			c.countdown = crisisNode["Countdown"].AsInt;
 			c.maxCountdown = c.countdown;
-			c.moveWithParty = U["MoveWithParty"].AsBool;
+			c.moveWithParty = crisisNode["MoveWithParty"].AsBool;
 			c.tagExplore = true;
 			c.tagRest = true;
-			for(int i = 0; i < U["Inputs"].Count; i++)
-				c.inputs.Add(U["Inputs"][i].Value);
+			for(int i = 0; i < crisisNode["Inputs"].Count; i++)
+				c.inputs.Add(crisisNode["Inputs"][i].Value);
 
-			if(U["Place"].Value == "Party")
+			if(crisisNode["Place"].Value == "Party")
 				location = LocationMouseEvents.currentLocation;
 			else
 				location = MapGenerator.GetRandomLocation(HQ.location, c.move) ?? MapGenerator.GetRandomLocation();
@@ -68,7 +68,7 @@ public static class UniqueCrisisGeneration
 		}
 
 		List<Location> threatLocations = new List<Location>();
-		switch(U["ThreatAt"].Value)
+		switch(crisisNode["ThreatAt"].Value)
 		{
 			case "Here":
 				threatLocations.Add(location != null ? location : LocationMouseEvents.currentLocation);
@@ -79,30 +79,30 @@ public static class UniqueCrisisGeneration
 			case "Random":
 				List<Location> pool = MapGenerator.locations.FindAll(l => l != LocationMouseEvents.currentLocation);
 				pool.Shuffle();
-				threatLocations.AddRange(pool.GetRange(0, Mathf.Min(U["ThreatCount"].AsInt, pool.Count)));
+				threatLocations.AddRange(pool.GetRange(0, Mathf.Min(crisisNode["ThreatCount"].AsInt, pool.Count)));
 				break;
 		}
 		foreach(Location l in threatLocations)
 		{
 			Threat t = new Threat();
-			t.name = U["Threat"].Value;
-			t.countdown = U["ThreatCountdown"].AsInt;
-			t.moveWithParty = U["ThreatMoves"].AsBool;
-			t.autoreduceCountdown = U["ThreatFades"].AsBool;
+			t.name = crisisNode["Threat"].Value;
+			t.countdown = crisisNode["ThreatCountdown"].AsInt;
+			t.moveWithParty = crisisNode["ThreatMoves"].AsBool;
+			t.autoreduceCountdown = crisisNode["ThreatFades"].AsBool;
 			l.threats.Add(t);
 			if(c != null)
 				c.linkedThreats.Add(t);
 		}
 
-		GameProgress.food -= GameProgress.food * U["FoodLoss"].AsInt / 100;
-		if(U["PopulationLoss"].AsInt > 0)
-			GameProgress.RemovePopulationFromHQ(U["PopulationLoss"].AsInt * (GameProgress.season + 1));
+		GameProgress.food -= GameProgress.food * crisisNode["FoodLoss"].AsInt / 100;
+		if(crisisNode["PopulationLoss"].AsInt > 0)
+			GameProgress.RemovePopulationFromHQ(crisisNode["PopulationLoss"].AsInt * (GameProgress.season + 1));
 
 		return c;
 	}
 
-	static string Localize(JSONNode U, string key)
+	static string Localize(JSONNode crisisNode, string key)
 	{
-		return ScriptLocalization.Get("UniqueCrisis/" + U["Id"].Value + "/" + key) ?? U[key].Value;
+		return ScriptLocalization.Get("UniqueCrisis/" + crisisNode["Id"].Value + "/" + key) ?? crisisNode[key].Value;
 	}
 }

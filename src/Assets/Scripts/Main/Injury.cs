@@ -24,8 +24,8 @@ public class Injury {
 
 	public void Init(bool starvation = false){
 		TextAsset injuryList = Resources.Load("Items/Injury") as TextAsset;
-		JSONNode N = JSON.Parse(injuryList.text);
-		JSONNode injury = starvation ? N["Starvation"] : N["Injuries"].RandomNode();
+		JSONNode json = JSON.Parse(injuryList.text);
+		JSONNode injury = starvation ? json["Starvation"] : json["Injuries"].RandomNode();
 
 		name = starvation ? "Starvation" : injury["Name"].Value;
 		countdown = injury["Countdown"].AsInt;

@@ -34,11 +34,11 @@ public class Quest {
 	public void Init(int line, int questNumber){
 		questLine = line; //Set the questLine
 
-		string tempName = "Line_"+questLine+"_Quests";
-		TextAsset questList = Resources.Load("Quests/"+tempName) as TextAsset; //Read the JSON text file
+		string fileName = "Line_"+questLine+"_Quests";
+		TextAsset questList = Resources.Load("Quests/"+fileName) as TextAsset; //Read the JSON text file
 
-		JSONNode N = JSON.Parse(questList.text); //Parse it to JSONNode
-		quest = N["Quests"][questNumber].AsObject; //Get the questNumber quest
+		JSONNode json = JSON.Parse(questList.text); //Parse it to JSONNode
+		quest = json["Quests"][questNumber].AsObject; //Get the questNumber quest
 
 		name = quest["Name"].Value; //Get quest name
 
@@ -100,11 +100,11 @@ public class Quest {
 				selectStat.Add("Life");
 				selectStat.Add("Learning");
 				selectStat.Add("Combat");
-				string rStat = selectStat.Result();
+				string randomStat = selectStat.Result();
 
 				for(int k = 0; k < req["Amount"].AsInt; k++){
 					if(req["Type"].Value == "Random"){
-						o.inputs.Add(rStat);
+						o.inputs.Add(randomStat);
 					}else{
 						o.inputs.Add(req["Type"].Value);
 					}
@@ -138,8 +138,8 @@ public class Quest {
 
 				case "HQ": /* Objective appears at a random location the objective's number of moves away from HQ */
 
-				Location ranLoc = MapGenerator.GetRandomLocation(HQ.location, o.moves);
-				ranLoc.objectives.Add(o);
+				Location randomLocation = MapGenerator.GetRandomLocation(HQ.location, o.moves);
+				randomLocation.objectives.Add(o);
 				break;
 
 				case "Path":
@@ -179,11 +179,11 @@ public class Quest {
 							selectStat.Add("Life");
 							selectStat.Add("Learning");
 							selectStat.Add("Combat");
-							string rStat = selectStat.Result();
+							string randomStat = selectStat.Result();
 
 							for(int k = 0; k < req["Amount"].AsInt; k++){
 								if(req["Type"].Value == "Random"){
-									newObjective.inputs.Add(rStat);
+									newObjective.inputs.Add(randomStat);
 								}else{
 									newObjective.inputs.Add(req["Type"].Value);
 								}

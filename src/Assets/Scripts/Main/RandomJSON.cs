@@ -16,10 +16,10 @@ public static class RandomJSON {
 
 	public static string RandomItem(string type){
 		TextAsset itemList = Resources.Load("Items/ItemList") as TextAsset;
-		JSONNode N = JSON.Parse(itemList.text);
+		JSONNode json = JSON.Parse(itemList.text);
 
-		int i = Random.Range(0, N[type].Count);
+		int i = Random.Range(0, json[type].Count);
 
-		return N[type][i].Value;
+		return json[type][i].Value;
 	}
 }

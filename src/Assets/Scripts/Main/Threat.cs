@@ -34,12 +34,12 @@ public class Threat {
 		seasonName = seasonName == null ? "Spring" : seasonName;
 
 		TextAsset threatList = Resources.Load("Items/Threat " + seasonName) as TextAsset;
-		JSONNode N = JSON.Parse(threatList.text);
+		JSONNode json = JSON.Parse(threatList.text);
 
-		JSONNode injuryNode = N["Injuries"].RandomNode();
+		JSONNode injuryNode = json["Injuries"].RandomNode();
 		injuries = injuryNode["Amount"].AsInt;
 
-		JSONNode countdownNode = N["Countdown"].RandomNode();
+		JSONNode countdownNode = json["Countdown"].RandomNode();
 		countdown = countdownNode["Amount"].AsInt;
 
 		Randomizer<string> selectStat = new Randomizer<string>();
@@ -48,16 +48,16 @@ public class Threat {
 		selectStat.Add("Combat");
 		selectStat.Add("Learning");
 
-		Randomizer<int> selectAmnt = new Randomizer<int>();
-		selectAmnt.Add(1, countdownNode["Inputs"]["1"].AsInt);
-		selectAmnt.Add(2, countdownNode["Inputs"]["2"].AsInt);
-		selectAmnt.Add(3, countdownNode["Inputs"]["3"].AsInt);
+		Randomizer<int> selectAmount = new Randomizer<int>();
+		selectAmount.Add(1, countdownNode["Inputs"]["1"].AsInt);
+		selectAmount.Add(2, countdownNode["Inputs"]["2"].AsInt);
+		selectAmount.Add(3, countdownNode["Inputs"]["3"].AsInt);
 
-		int threatCount = selectAmnt.Result();
-		for(int i = 0; i < threatCount; i++){
-			string rStat = selectStat.Result();
+		int inputCount = selectAmount.Result();
+		for(int i = 0; i < inputCount; i++){
+			string randomStat = selectStat.Result();
 
-			inputs.Add(rStat);
+			inputs.Add(randomStat);
 			inputUse.Add("Spend");
 		}
 	}
@@ -76,7 +76,7 @@ public class Threat {
 				}
 			}
 
-			l.threats.RemoveAll(h => threatsToRemove.Contains(h));
+			l.threats.RemoveAll(t => threatsToRemove.Contains(t));
 		}
 	}
 

@@ -13,7 +13,7 @@ public class Settings : MonoBehaviour {
 
 	public AudioMixer mixer;
 
-	int muteTreshold = -60;
+	int muteThreshold = -60;
 
 	void OnEnable(){
 		LoadSettings();
@@ -55,11 +55,11 @@ public class Settings : MonoBehaviour {
 		mixer.SetFloat("MusicVolume", musicVolumeSlider.value);
 		mixer.SetFloat("SFXVolume", sfxVolumeSlider.value);
 
-		if(musicVolumeSlider.value <= muteTreshold){
+		if(musicVolumeSlider.value <= muteThreshold){
 			mixer.SetFloat("MusicVolume", -80);
 		}
 
-		if(sfxVolumeSlider.value <= muteTreshold){
+		if(sfxVolumeSlider.value <= muteThreshold){
 			mixer.SetFloat("SFXVolume", -80);
 		}
 	}
@@ -68,11 +68,11 @@ public class Settings : MonoBehaviour {
 		mixer.SetFloat("MusicVolume", PlayerPrefs.GetFloat("musicVolume"));
 		mixer.SetFloat("SFXVolume", PlayerPrefs.GetFloat("sfxVolume"));
 
-		if(PlayerPrefs.GetFloat("musicVolume") <= muteTreshold){
+		if(PlayerPrefs.GetFloat("musicVolume") <= muteThreshold){
 			mixer.SetFloat("MusicVolume", -80);
 		}
 
-		if(PlayerPrefs.GetFloat("sfxVolume") <= muteTreshold){
+		if(PlayerPrefs.GetFloat("sfxVolume") <= muteThreshold){
 			mixer.SetFloat("SFXVolume", -80);
 		}
 	}

@@ -20,8 +20,8 @@ public class TutorialHighlight : MonoBehaviour
 
     public void Init(JSONNode highlightNode)
     {
-        string targetObj = highlightNode["element"].Value;
-        target = GameObject.Find(targetObj);
+        string targetName = highlightNode["element"].Value;
+        target = GameObject.Find(targetName);
 
         if(target != null)
         {
@@ -32,11 +32,11 @@ public class TutorialHighlight : MonoBehaviour
                 case "Tutorial_Highlight":
                 transform.position = target.transform.position;
 
-                RectTransform highlightRect = target.GetComponent<RectTransform>();
-                    if (highlightRect != null)
+                RectTransform targetRect = target.GetComponent<RectTransform>();
+                    if (targetRect != null)
                     {
-                        float x = Mathf.Abs(highlightRect.localScale.x) * highlightRect.sizeDelta.x;
-                        float y = Mathf.Abs(highlightRect.localScale.y) * highlightRect.sizeDelta.y;
+                        float x = Mathf.Abs(targetRect.localScale.x) * targetRect.sizeDelta.x;
+                        float y = Mathf.Abs(targetRect.localScale.y) * targetRect.sizeDelta.y;
                         imageRect.sizeDelta = new Vector2(x, y);
                     }
                     else
@@ -73,7 +73,7 @@ public class TutorialHighlight : MonoBehaviour
         }
         else
         {
-            Debug.LogWarning("TUTORIAL FAILED TO FIND OBJECT: " + targetObj);
+            Debug.LogWarning("TUTORIAL FAILED TO FIND OBJECT: " + targetName);
             Destroy(gameObject);
         } 
     }

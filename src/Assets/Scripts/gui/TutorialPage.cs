@@ -33,20 +33,20 @@ public class TutorialPage : MonoBehaviour
 
         if(tutorialPageNode["position"].Value == "center")
         {
-            RectTransform test = GetComponent<RectTransform>();
-            test.anchorMin = new Vector2(0.5f, 0.5f);
-            test.anchorMax = new Vector2(0.5f, 0.5f);
-            test.pivot = new Vector2(0.5f, 0.5f);
-            test.localPosition = new Vector2(0f, 200f);
+            RectTransform rectTransform = GetComponent<RectTransform>();
+            rectTransform.anchorMin = new Vector2(0.5f, 0.5f);
+            rectTransform.anchorMax = new Vector2(0.5f, 0.5f);
+            rectTransform.pivot = new Vector2(0.5f, 0.5f);
+            rectTransform.localPosition = new Vector2(0f, 200f);
         }
         else
         {
-            RectTransform test = GetComponent<RectTransform>();
-            test.anchorMin = new Vector2(0.5f, 0f);
-            test.anchorMax = new Vector2(0.5f, 0f);
-            test.pivot = new Vector2(0.5f, 0f);
+            RectTransform rectTransform = GetComponent<RectTransform>();
+            rectTransform.anchorMin = new Vector2(0.5f, 0f);
+            rectTransform.anchorMax = new Vector2(0.5f, 0f);
+            rectTransform.pivot = new Vector2(0.5f, 0f);
 
-            test.localPosition = new Vector2(0f, -tutorial.GetComponent<RectTransform>().offsetMin.y);
+            rectTransform.localPosition = new Vector2(0f, -tutorial.GetComponent<RectTransform>().offsetMin.y);
         }
     }
 

@@ -80,9 +80,9 @@ public class UI : MonoBehaviour
 
     public void DebugFeatures()
     {
-        foreach (var key in ActiveFeatures.featureStates)
+        foreach (var feature in ActiveFeatures.featureStates)
         {
-            Debug.Log("FEATURE: " + key.Key + " --- " + key.Value);
+            Debug.Log("FEATURE: " + feature.Key + " --- " + feature.Value);
         }
     }
 
@@ -205,16 +205,16 @@ public class UI : MonoBehaviour
 		{
 			LocationMouseEvents.clickable = enabled;
 
-			foreach (Button but in sidepanelButtons) {
+			foreach (Button button in sidepanelButtons) {
 
-				if (but.gameObject.name == "Button-HQ") {
+				if (button.gameObject.name == "Button-HQ") {
 					if (enabled == true && HQ.location == null) {
-						but.interactable = false;
+						button.interactable = false;
 					} else {
-						but.interactable = enabled;
+						button.interactable = enabled;
 					}
 				} else {
-					but.interactable = enabled;
+					button.interactable = enabled;
 				}
 			}
 		}
