@@ -83,8 +83,7 @@ public class Crisis
 		for(int i = 0; i < inputCount; i++)
 		{
 			var inputTypeNode = RandomJSON.RandomNode(json["InputTypes"]);
-			var inputType = inputTypeNode["Type"].Value;
-			inputs.Add(inputType);
+			inputs.Add(inputTypeNode["Type"].Value);
 		}
 
 		countdown = 6 + move + inputCount;

@@ -36,8 +36,7 @@ public static class IllustrationManager
 	
     static Sprite LoadSprite(string gender, int illustrationNumber, string type = "full")
     {
-		string illustration = (illustrationNumber.ToString());
-		Sprite sprite = SpriteManager.GetSprite("Character_" + gender + illustration);
+		Sprite sprite = SpriteManager.GetSprite("Character_" + gender + illustrationNumber.ToString());
 		
 		if(sprite == null)
 		    Debug.LogError("ERROR LOADING SPRITE IN ILLUSTRATIONMANAGER");

@@ -66,8 +66,7 @@ public class PartyInspector : MonoBehaviour
 			newDummyCharacterCard.transform.SetParent(partyParent);
 			newDummyCharacterCard.transform.localScale = Vector3.one;
 			newDummyCharacterCard.transform.localPosition = newDefaultPos;
-			PartySlot ps = newDummyCharacterCard.GetComponent<PartySlot>();
-			slots.Add(ps);
+			slots.Add(newDummyCharacterCard.GetComponent<PartySlot>());
 		}
 		
 		foreach(CharacterData c in PartyManager.allCharacterCards)

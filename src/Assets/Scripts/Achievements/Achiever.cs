@@ -91,8 +91,7 @@ public class Achiever : MonoBehaviour
         int achievementCounter = 0;
         foreach (AchievementID achievement in Enum.GetValues(typeof(AchievementID)))
         {
-            bool unlocked = PlayerPrefs.GetInt(achievement.ToString()) == 1;
-            if (unlocked)
+            if (PlayerPrefs.GetInt(achievement.ToString()) == 1)
             {
                 achievementCounter++;
             }

@@ -9,9 +9,7 @@ public static class RandomJSON {
 		}
 
 		int chosenOption = r.Result();
-		JSONClass J = node[chosenOption].AsObject;
-
-		return J;
+		return node[chosenOption].AsObject;
 	}
 
 	public static string RandomItem(string type){

@@ -345,7 +345,6 @@ public class UI : MonoBehaviour
 
     public Tween OpenFullscreenPanel(FullScreenPanels panel)
     {
-        Tween tween = null;
         if (panel != fullscreenPanelTab)
         {
             return  ToggleFullscreenPanel(panel);
@@ -355,7 +354,6 @@ public class UI : MonoBehaviour
 
     public Tween CloseFullscreenPanel()
     {
-        Tween tween = null;
         if (fullscreenSidePanelEnabled)
         {
             return ToggleFullscreenPanel(fullscreenPanelTab);
