@@ -58,7 +58,7 @@ public class PartyInspector : MonoBehaviour
 
 		int i = 0;
 		
-		for(int s = 0; s < 5; s++)
+		for(int s = 0; s < partyCards; s++)
 		{
 			Vector3 newDefaultPos = new Vector3((s * cardWidth) - partyWidth, characterOffset, 0);
 
@@ -120,7 +120,7 @@ public class PartyInspector : MonoBehaviour
 			i++;
 		}
 
-		for(; i < 5; i++)
+		for(; i < partyCards; i++)
 		{
 			slots[i].gameObject.SetActive(true);
 			slots[i].SetOpen();
