@@ -71,9 +71,9 @@ public class PartyInspector : MonoBehaviour
 		
 		foreach(CharacterData c in PartyManager.allCharacterCards)
 		{
-            Vector3 characterV3 = cardSpawnTop.localPosition;
+            Vector3 spawnPos = cardSpawnTop.localPosition;
             Vector3 newPos = new Vector3((i * cardWidth) - partyWidth, characterOffset, 0);
-            Vector3 dir = (newPos - characterV3).normalized;
+            Vector3 dir = (newPos - spawnPos).normalized;
 
             CharacterCard newCharacterCard = Card.InstantiateCard(characterPrefab, Vector3.zero, partyParent) as CharacterCard;
             newCharacterCard.Init(c, c.skill);
@@ -82,9 +82,9 @@ public class PartyInspector : MonoBehaviour
 
 			if(c.modifier != null)
 			{
-                characterV3 = cardSpawnBottom.localPosition;
+                spawnPos = cardSpawnBottom.localPosition;
                 Vector3 itemPos = new Vector3(newPos.x, newPos.y + itemOffset, newPos.z);
-                dir = (itemPos - characterV3).normalized;
+                dir = (itemPos - spawnPos).normalized;
 
                 ItemCard newItemCard = Card.InstantiateCard(itemPrefab, Vector3.zero, partyParent) as ItemCard;
                 newItemCard.Init(c.modifier);
@@ -94,9 +94,9 @@ public class PartyInspector : MonoBehaviour
 			
 			if(c.book != null)
 			{
-                characterV3 = cardSpawnBottom.localPosition;
+                spawnPos = cardSpawnBottom.localPosition;
                 Vector3 bookPos = new Vector3(newPos.x, newPos.y + itemOffset, newPos.z);
-                dir = (bookPos - characterV3).normalized;
+                dir = (bookPos - spawnPos).normalized;
 
                 BookCard newBookCard = Card.InstantiateCard(bookPrefab, Vector3.zero, partyParent) as BookCard;
 				newBookCard.owner = newCharacterCard;
@@ -106,9 +106,9 @@ public class PartyInspector : MonoBehaviour
 
 			if(c.injury != null)
 			{
-                characterV3 = cardSpawnBottom.localPosition;
+                spawnPos = cardSpawnBottom.localPosition;
                 Vector3 injuryPos = new Vector3(newPos.x, newPos.y + injuryOffset, newPos.z);
-                dir = (injuryPos - characterV3).normalized;
+                dir = (injuryPos - spawnPos).normalized;
                 InjuryCard newInjuryCard = Card.InstantiateCard(injuryPrefab, Vector3.zero, partyParent) as InjuryCard;
 				newInjuryCard.Init(c.injury);
                 newInjuryCard.owner = newCharacterCard;

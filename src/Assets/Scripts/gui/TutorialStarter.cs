@@ -20,8 +20,8 @@ public class TutorialStarter : MonoBehaviour
         {
             if (SceneManager.GetActiveScene().name.ToLowerInvariant() == "game_scene")
             {
-                GiveFirstQuest gfq = FindObjectOfType<GiveFirstQuest>();
-                gfq.StartCoroutine(gfq.GiveFirstQuestAnimation());
+                GiveFirstQuest giveFirstQuest = FindObjectOfType<GiveFirstQuest>();
+                giveFirstQuest.StartCoroutine(giveFirstQuest.GiveFirstQuestAnimation());
             }
         }
     }
