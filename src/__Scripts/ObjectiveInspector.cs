@@ -119,15 +119,15 @@ public class ObjectiveInspector : MonoBehaviour {
             if (o.quest.questLine == 1){objectiveCards.Add(objectiveCard);}
             else if (o.quest.questLine == 2){ secondaryObjectiveCards.Add(objectiveCard); }
 
-			GameObject icon = Instantiate(distanceIconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject icon = Instantiate(distanceIconPrefab, Vector3.zero, Quaternion.identity);
 			icon.transform.SetParent(objectiveCard.transform);
 			icon.transform.localScale = Vector3.one;
 			icon.transform.localPosition = new Vector3(240f,210f,0f);
 			Location l = MapGenerator.locations.FirstOrDefault(loc => loc.objectives.Contains(objectiveCard.data));
 			PathFinder pf = new PathFinder(LocationMouseEvents.currentLocation, l);
-			Text tempText = icon.GetComponentInChildren<Text>();
-			if(tempText != null){
-				tempText.text = pf.GetPathMoveCount().ToString();
+			Text distanceText = icon.GetComponentInChildren<Text>();
+			if(distanceText != null){
+				distanceText.text = pf.GetPathMoveCount().ToString();
 				objectiveCard.distance = pf.GetPathMoveCount();
 			}
         }
@@ -147,13 +147,13 @@ public class ObjectiveInspector : MonoBehaviour {
 			crisisCard.transform.localPosition = Vector3.zero;
 			crisisCards.Add(crisisCard);
 
-			GameObject icon = Instantiate(distanceIconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject icon = Instantiate(distanceIconPrefab, Vector3.zero, Quaternion.identity);
 			icon.transform.SetParent(crisisCard.transform);
 			icon.transform.localScale = Vector3.one;
 			icon.transform.localPosition = new Vector3(250f,210f,0f);
-			Text tempText = icon.GetComponentInChildren<Text>();
-			if(tempText != null){
-				tempText.text = c.distance.ToString();
+			Text distanceText = icon.GetComponentInChildren<Text>();
+			if(distanceText != null){
+				distanceText.text = c.distance.ToString();
 			}
 		}
 		//Animation

@@ -82,10 +82,10 @@ public class Card : MonoBehaviour, IPointerUpHandler, IPointerDownHandler, IDrag
 	[SerializeField] Image illustration;
 	public void SetIllustration(string cardType, string illustrationName)
 	{
-		Sprite i = SpriteManager.GetSprite(cardType + "_" + illustrationName);
-		if (i != null)
+		Sprite sprite = SpriteManager.GetSprite(cardType + "_" + illustrationName);
+		if (sprite != null)
 		{
-			illustration.sprite = i;
+			illustration.sprite = sprite;
 		}
 	}
 	public void SetIllustration(Sprite sprite)
@@ -363,7 +363,7 @@ public class Card : MonoBehaviour, IPointerUpHandler, IPointerDownHandler, IDrag
 
 	public static Card InstantiateCard(GameObject prefab, Vector3 pos, Transform parent = null)
 	{
-		GameObject card = Instantiate(prefab, pos, Quaternion.identity) as GameObject;
+		GameObject card = Instantiate(prefab, pos, Quaternion.identity);
 		Card c = card.GetComponent<Card>();
 
 		if (parent != null)

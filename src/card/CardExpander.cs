@@ -32,17 +32,17 @@ public class CardExpander : MonoBehaviour
 	{
 		instance = this;
 		iconHelpDict = new Dictionary<string, IconHelpStruct>();
-		TextAsset Data = Resources.Load("IconHelpData") as TextAsset;
+		TextAsset data = Resources.Load("IconHelpData") as TextAsset;
 
-		JSONNode dataArray = JSON.Parse(Data.text);
-		JSONArray helpsArray = dataArray["Helps"].AsArray;
+		JSONNode json = JSON.Parse(data.text);
+		JSONArray helpsArray = json["Helps"].AsArray;
 
-		foreach (JSONNode hp in helpsArray)
+		foreach (JSONNode help in helpsArray)
 		{
 			IconHelpStruct iconHelpStruct;
-			iconHelpStruct.type = hp["Type"].Value;
-			iconHelpStruct.icon = hp["Icon"].Value;
-			iconHelpStruct.text = hp["Text"].Value;
+			iconHelpStruct.type = help["Type"].Value;
+			iconHelpStruct.icon = help["Icon"].Value;
+			iconHelpStruct.text = help["Text"].Value;
 
 			iconHelpDict.Add(iconHelpStruct.type, iconHelpStruct);
 		}
@@ -243,7 +243,7 @@ public class CardExpander : MonoBehaviour
 		{
 			if (iconHelpDict.ContainsKey(type))
 			{
-				GameObject iconHelp = Instantiate(iconHelpPrefab, this.transform) as GameObject;
+				GameObject iconHelp = Instantiate(iconHelpPrefab, this.transform);
 				iconHelp.transform.localPosition = new Vector3(1000, 340 + countIcons * -210, 0);
 				iconHelp.transform.localScale = new Vector3(0.8f, 0.8f, 1);
 

@@ -94,14 +94,14 @@ public class DevelopmentCard : Card
 		//Create new icons
 		for (int i = 0; i < outputs.Length; i++)
 		{
-			GameObject icon = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-			Image oI = icon.GetComponent<Image>();
-			oI.sprite = SpriteManager.GetSprite("Icon_" + outputs[i]);
-			oI.color = ColorManager.GetColor(outputs[i]);
+			GameObject icon = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
+			Image iconImage = icon.GetComponent<Image>();
+			iconImage.sprite = SpriteManager.GetSprite("Icon_" + outputs[i]);
+			iconImage.color = ColorManager.GetColor(outputs[i]);
 
-			if(oI.sprite == null)
+			if(iconImage.sprite == null)
 			{
-				oI.enabled = false;
+				iconImage.enabled = false;
 			}
 
 			icon.transform.SetParent(i == 0 ? output1Parent : output2Parent);

@@ -46,14 +46,14 @@ public class BookCardBack : MonoBehaviour {
 			outputs [i] = modifier.outputs [i];
 		}
 		for (int i = 0; i < inputs.Length; i++) {
-			GameObject gameObjectIcon = (GameObject)Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
+			GameObject gameObjectIcon = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
             gameObjectIcon.GetComponent<UnityEngine.UI.Image>().sprite = SpriteManager.GetSprite("Icon_"+inputUse[i]+inputs[i]);
             gameObjectIcon.GetComponent<UnityEngine.UI.Image>().color = ColorManager.GetColor(inputs[i]);
 			gameObjectIcon.transform.SetParent(inputParent);
 			gameObjectIcon.transform.localScale = inputScale;
 		}
 		for (int i = 0; i < outputs.Length; i++) {
-			GameObject gameObjectIcon = (GameObject)Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
+			GameObject gameObjectIcon = Instantiate(iconPrefab, Vector3.zero, Quaternion.identity);
             gameObjectIcon.GetComponent<UnityEngine.UI.Image>().sprite = SpriteManager.GetSprite("Icon_"+outputs[i]);
             gameObjectIcon.GetComponent<UnityEngine.UI.Image>().color = ColorManager.GetColor(outputs[i]);
 			gameObjectIcon.transform.SetParent(outputParent);
