@@ -142,8 +142,7 @@ public class LocationInspector : MonoBehaviour
         if (location.baseThreatChance >= 30f)
             CreateLootIcon("Threat");
 
-        Object resource = Resources.Load("LocationContents/" + location.LocationText);
-        TextAsset textAsset = resource as TextAsset;
+        TextAsset textAsset = Resources.Load("LocationContents/" + location.LocationText) as TextAsset;
 
         JSONNode json = JSON.Parse(textAsset.text);
 
@@ -212,12 +211,12 @@ public class LocationInspector : MonoBehaviour
 
             if (tagExplore != null)
             {
-                tagExplore.GetComponent<Image>().DOColor(Color.white, 1f).SetLoops(-1, LoopType.Yoyo);
+                tagExplore.GetComponent<Image>().DOColor(Color.white, tagFlashTime).SetLoops(-1, LoopType.Yoyo);
             }
 
             if (tagRest != null)
             {
-                tagRest.GetComponent<Image>().DOColor(Color.white, 1f).SetLoops(-1, LoopType.Yoyo);
+                tagRest.GetComponent<Image>().DOColor(Color.white, tagFlashTime).SetLoops(-1, LoopType.Yoyo);
             }
 
             row++;
@@ -240,10 +239,10 @@ public class LocationInspector : MonoBehaviour
             Transform tagRest = crisisCard.transform.FindChild("TagRest");
 
             if (tagExplore != null)
-                tagExplore.GetComponent<Image>().DOColor(Color.white, 1f).SetLoops(-1, LoopType.Yoyo);
+                tagExplore.GetComponent<Image>().DOColor(Color.white, tagFlashTime).SetLoops(-1, LoopType.Yoyo);
 
             if (tagRest != null)
-                tagRest.GetComponent<Image>().DOColor(Color.white, 1f).SetLoops(-1, LoopType.Yoyo);
+                tagRest.GetComponent<Image>().DOColor(Color.white, tagFlashTime).SetLoops(-1, LoopType.Yoyo);
 
             row++;
         }
@@ -265,10 +264,10 @@ public class LocationInspector : MonoBehaviour
             Transform tagRest = hardshipCard.transform.FindChild("TagRest");
 
             if (tagExplore != null)
-                tagExplore.GetComponent<Image>().DOColor(Color.white, 1f).SetLoops(-1, LoopType.Yoyo);
+                tagExplore.GetComponent<Image>().DOColor(Color.white, tagFlashTime).SetLoops(-1, LoopType.Yoyo);
 
             if (tagRest != null)
-                tagRest.GetComponent<Image>().DOColor(Color.white, 1f).SetLoops(-1, LoopType.Yoyo);
+                tagRest.GetComponent<Image>().DOColor(Color.white, tagFlashTime).SetLoops(-1, LoopType.Yoyo);
 
             row++;
         }

@@ -45,8 +45,7 @@ public class AudioManager : MonoBehaviour
         List<AudioClip> clips = new List<AudioClip>();
         if (instance.dictionary.TryGetValue(clipName, out clips))
         {
-            AudioClip clip = clips[UnityEngine.Random.Range(0, clips.Count)];
-            return clip;
+            return clips[UnityEngine.Random.Range(0, clips.Count)];
         }
         else
         {

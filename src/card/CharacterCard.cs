@@ -63,8 +63,7 @@ public class CharacterCard : ModifierCard
 	{
 		if (enabled)
 		{
-			float pos = dieOffsetYDRV;
-			dieParent.localPosition = new Vector3(0, pos, 0);
+			dieParent.localPosition = new Vector3(0, dieOffsetYDRV, 0);
 		}
 
 		die1.gameObject.SetActive(enabled);

@@ -109,8 +109,7 @@ public class CameraControl : MonoBehaviour {
 
 		if (Input.GetMouseButton (dragButton) && dragStarted) {
 			Camera MainCamera = GetComponent<Camera> ();
-			Vector3 p = Input.mousePosition;
-			Vector3 position = new Vector3 (p.x, Input.mousePosition.y, Mathf.Lerp (30f, 70f, zoomLevel));
+			Vector3 position = new Vector3 (Input.mousePosition.x, Input.mousePosition.y, Mathf.Lerp (30f, 70f, zoomLevel));
 			Vector3 previousPosition = new Vector3 (lastPosition.x, lastPosition.y, Mathf.Lerp (30f, 70f, zoomLevel));
 			Vector3 move = MainCamera.ScreenToWorldPoint (position) - MainCamera.ScreenToWorldPoint (previousPosition);
 

@@ -17,7 +17,6 @@ public class NotificationManager : MonoBehaviour {
     public Notification ShowNotification(GameObject n)
     {
         n.SetActive(true);
-        Notification notification = n.GetComponent<Notification>();
-        return notification;
+        return n.GetComponent<Notification>();
     }
 }

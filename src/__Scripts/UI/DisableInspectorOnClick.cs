@@ -3,9 +3,8 @@ using UnityEngine.EventSystems;
 
 public class DisableInspectorOnClick : MonoBehaviour, IPointerClickHandler, IEventSystemHandler
 {
-	public void OnPointerClick(PointerEventData ed)
+	public void OnPointerClick(PointerEventData eventData)
 	{
-		LocationInspector component = GameObject.Find("LocationInspector").GetComponent<LocationInspector>();
-		component.Disable();
+		GameObject.Find("LocationInspector").GetComponent<LocationInspector>().Disable();
 	}
 }
