@@ -28,7 +28,7 @@ public class ColorManager : MonoBehaviour
     public Color qlorBlindlearningDie;
     public Color qlorBlindcombatDie;
     public Color qlorBlindfoodDie;
-    private bool enabled;
+    private bool colourBlind;
 
     public Dictionary<string, Color> colors;
 
@@ -36,18 +36,18 @@ public class ColorManager : MonoBehaviour
     {
         instance = this;
         colors = new Dictionary<string, Color>();
-        enabled = (PlayerPrefs.GetInt("colourblind") == 1) ? true : false;
-        colors.Add("Production", enabled == false ? production : qlorBlindproduction);
-        colors.Add("Life", enabled == false ? life : qlorBlindlife);
-        colors.Add("Learning", enabled == false ? learning : qlorBlindlearning);
-        colors.Add("Combat", enabled == false ? combat : qlorBlindcombat);
-        colors.Add("Food", enabled == false ? food : qlorBlindfood);
-        colors.Add("Injury", enabled == false ? injury : qlorBlindinjury);
-        colors.Add("ProductionDie", enabled == false ? productionDie : qlorBlindproductionDie);
-        colors.Add("LifeDie", enabled == false ? lifeDie : qlorBlindlifeDie);
-        colors.Add("LearningDie", enabled == false ? learningDie : qlorBlindlearningDie);
-        colors.Add("CombatDie", enabled == false ? combatDie : qlorBlindcombatDie);
-        colors.Add("FoodDie", enabled == false ? foodDie : qlorBlindfoodDie);
+        colourBlind = (PlayerPrefs.GetInt("colourblind") == 1) ? true : false;
+        colors.Add("Production", colourBlind == false ? production : qlorBlindproduction);
+        colors.Add("Life", colourBlind == false ? life : qlorBlindlife);
+        colors.Add("Learning", colourBlind == false ? learning : qlorBlindlearning);
+        colors.Add("Combat", colourBlind == false ? combat : qlorBlindcombat);
+        colors.Add("Food", colourBlind == false ? food : qlorBlindfood);
+        colors.Add("Injury", colourBlind == false ? injury : qlorBlindinjury);
+        colors.Add("ProductionDie", colourBlind == false ? productionDie : qlorBlindproductionDie);
+        colors.Add("LifeDie", colourBlind == false ? lifeDie : qlorBlindlifeDie);
+        colors.Add("LearningDie", colourBlind == false ? learningDie : qlorBlindlearningDie);
+        colors.Add("CombatDie", colourBlind == false ? combatDie : qlorBlindcombatDie);
+        colors.Add("FoodDie", colourBlind == false ? foodDie : qlorBlindfoodDie);
     }
 
     public static Color GetColor(string type)

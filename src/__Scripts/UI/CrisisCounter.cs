@@ -36,22 +36,22 @@ public class CrisisCounter : MonoBehaviour
 
 	public static void UpdateCrisisLightsFade()
 	{
-		for (int l = 0; l < instance.crisisLights.Count; l++)
+		for (int i = 0; i < instance.crisisLights.Count; i++)
 		{
-			if (l < GameProgress.failedCrises)
+			if (i < GameProgress.failedCrises)
 			{
-				instance.crisisLights[l].color = Color.red;
+				instance.crisisLights[i].color = Color.red;
 			}
 			else
 			{
-				instance.crisisLights[l].DOColor(Color.white, 1f);
+				instance.crisisLights[i].DOColor(Color.white, 1f);
 			}
 		}
 	}
 
 	public void FlashCrisisLights()
 	{
-		int num = GameProgress.failedCrises;
+		int failedCrises = GameProgress.failedCrises;
 		DOTween.Complete("FlashLights");
 		for (int i = 0; i < instance.crisisLights.Count; i++)
 		{
@@ -59,11 +59,11 @@ public class CrisisCounter : MonoBehaviour
 		}
 		for (int j = 0; j < instance.crisisLights.Count; j++)
 		{
-			if (j < num)
+			if (j < failedCrises)
 			{
 				Sequence s = DOTween.Sequence();
 				s.SetId("FlashLights");
-				s.SetDelay((float)j * 0.5f);
+				s.SetDelay(j * 0.5f);
 				s.Append(instance.crisisLights[j].DOColor(Color.red, 1f));
 			}
 		}

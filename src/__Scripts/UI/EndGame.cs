@@ -3,26 +3,26 @@ using UnityEngine.SceneManagement;
 
 public class EndGame : MonoBehaviour
 {
-	public static void ChangeScene(string name)
+	public static void ChangeScene(string sceneName)
 	{
-		int num = PlayerPrefs.GetInt("VictorySurvival", 0);
-		int num2 = PlayerPrefs.GetInt("VictoryQuest", 0);
-		int num3 = PlayerPrefs.GetInt("VictoryPopulation", 0);
+		int victorySurvival = PlayerPrefs.GetInt("VictorySurvival", 0);
+		int victoryQuest = PlayerPrefs.GetInt("VictoryQuest", 0);
+		int victoryPopulation = PlayerPrefs.GetInt("VictoryPopulation", 0);
 		bool won = false;
-		switch (name)
+		switch (sceneName)
 		{
 		case "VictorySurvival_scene":
-			num = 1;
+			victorySurvival = 1;
 			PlayerPrefs.SetInt("VictorySurvival", 1);
 			won = true;
 			break;
 		case "VictoryQuest_scene":
-			num2 = 1;
+			victoryQuest = 1;
 			PlayerPrefs.SetInt("VictoryQuest", 1);
 			won = true;
 			break;
 		case "VictoryPopulation_scene":
-			num3 = 1;
+			victoryPopulation = 1;
 			PlayerPrefs.SetInt("VictoryPopulation", 1);
 			won = true;
 			break;
@@ -41,8 +41,7 @@ public class EndGame : MonoBehaviour
 			{
 				Achiever.UnlockHoarder();
 			}
-			int num4 = num + num2 + num3;
-			if (num4 == 3)
+			if (victorySurvival + victoryQuest + victoryPopulation == 3)
 			{
 				Achiever.UnlockCompletionist();
 			}
@@ -63,21 +62,20 @@ public class EndGame : MonoBehaviour
 				Achiever.UnlockLuddite();
 			}
 		}
-		int num5 = 0;
+		int questsXP = 0;
 		for (int i = 0; i < XP.instance.countQuestsCompleted; i++)
 		{
-			int num6 = 2 * (i + 1);
-			num5 += num6;
+			questsXP += 2 * (i + 1);
 		}
-		int num7 = XP.instance.countNewItem * 1;
-		int num8 = XP.instance.countNewCharacter * 1;
-		int num9 = XP.instance.countThreatDefeated * 3;
-		int num10 = XP.instance.countCrisesAverted * 5;
-		int num11 = XP.instance.countHQLevels * 20;
-		int num12 = XP.instance.countFailGame * 20;
-		int num13 = XP.instance.countWinGame * 100;
-		int num14 = num5 + num7 + num8 + num9 + num10 + num11 + num12 + num13;
-		XP.GiveXP(num14);
-		SceneManager.LoadScene(name);
+		int newItemXP = XP.instance.countNewItem * 1;
+		int newCharacterXP = XP.instance.countNewCharacter * 1;
+		int threatsXP = XP.instance.countThreatDefeated * 3;
+		int crisesXP = XP.instance.countCrisesAverted * 5;
+		int hqLevelsXP = XP.instance.countHQLevels * 20;
+		int failGameXP = XP.instance.countFailGame * 20;
+		int winGameXP = XP.instance.countWinGame * 100;
+		int totalXP = questsXP + newItemXP + newCharacterXP + threatsXP + crisesXP + hqLevelsXP + failGameXP + winGameXP;
+		XP.GiveXP(totalXP);
+		SceneManager.LoadScene(sceneName);
 	}
 }

@@ -15,20 +15,20 @@ public class PartyDie : MonoBehaviour {
 			Transform child = this.transform.GetChild(i);
 			Sprite sprite = SpriteManager.GetSprite("Icon_" + sortedIcons[i]);
 
-			Image tempImage = child.GetComponent<Image>();
+			Image image = child.GetComponent<Image>();
 			if(sprite != null){
-				tempImage.enabled = true;
-				tempImage.sprite = sprite;
-				tempImage.color = ColorManager.GetColor(sortedIcons[i]);
+				image.enabled = true;
+				image.sprite = sprite;
+				image.color = ColorManager.GetColor(sortedIcons[i]);
 			} else{
-				tempImage.enabled = false;
+				image.enabled = false;
 			}
 		}
 	}
 
 	public void SetIconRotation(bool horizontal){
 
-		float rotation = (!horizontal) ? 270f : 0f;
+		float rotation = horizontal ? 0f : 270f;
 
 		foreach (Transform child in this.transform) {
 			child.localEulerAngles = new Vector3(0f,0f,rotation);

@@ -9,11 +9,11 @@ public class PartyDieBars : MonoBehaviour {
 	
 	void Update () {
 		List<string> icons = new List<string>();
-		List<string[]> getIcons = PartyManager.GetAllDieIcons();
-		foreach (string[] die in getIcons) {
-            foreach (string i in die)
+		List<string[]> dieIcons = PartyManager.GetAllDieIcons();
+		foreach (string[] die in dieIcons) {
+            foreach (string icon in die)
             {
-                icons.Add(i);
+                icons.Add(icon);
             }
 		}
 
