@@ -21,7 +21,7 @@ public class Die : MonoBehaviour
 	private MeshRenderer mr;
 	private Rigidbody rb;
 	private List<GameObject> sides;
-	private List<SpriteRenderer> sr;
+	private List<SpriteRenderer> spriteRenderers;
 	private DieRollView drv;
 	private bool selected;
 	private bool selectable;
@@ -57,7 +57,7 @@ public class Die : MonoBehaviour
 			if (Selectable)
 			{
 				selected = value;
-				mr.material = ((!selected) ? selectableMaterial : selectedMaterial);
+				mr.material = selected ? selectedMaterial : selectableMaterial;
 				if (selected)
 				{
 					mr.material.color = selectedMaterial.color;
@@ -108,14 +108,14 @@ public class Die : MonoBehaviour
 		drv = GameObject.Find("DieRollView").GetComponent<DieRollView>();
 		mr = GetComponent<MeshRenderer>();
 		rb = GetComponent<Rigidbody>();
-		sr = new List<SpriteRenderer>();
+		spriteRenderers = new List<SpriteRenderer>();
 		modifierDie = false;
 		sides = new List<GameObject>();
-		for (int i = 0; i < base.transform.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			GameObject gameObject = base.transform.GetChild(i).gameObject;
-			sides.Add(gameObject);
-			sr.Add(gameObject.GetComponent<SpriteRenderer>());
+			GameObject side = transform.GetChild(i).gameObject;
+			sides.Add(side);
+			spriteRenderers.Add(side.GetComponent<SpriteRenderer>());
 		}
 	}
 
@@ -124,8 +124,8 @@ public class Die : MonoBehaviour
 		for (int i = 0; i < dieIcons.Length; i++)
 		{
 			sides[i].transform.name = dieIcons[i];
-			sr[i].sprite = ((!(dieIcons[i] == "Empty")) ? IconManager.GetSprite(dieIcons[i]) : null);
-			sr[i].color = ColorManager.GetColor(dieIcons[i]);
+			spriteRenderers[i].sprite = dieIcons[i] != "Empty" ? IconManager.GetSprite(dieIcons[i]) : null;
+			spriteRenderers[i].color = ColorManager.GetColor(dieIcons[i]);
 		}
 	}
 
@@ -134,8 +134,8 @@ public class Die : MonoBehaviour
 		for (int i = 0; i < 8; i++)
 		{
 			sides[i].transform.name = dieIcon;
-			sr[i].sprite = ((!(dieIcon == "Empty")) ? IconManager.GetSprite(dieIcon) : null);
-			sr[i].color = ColorManager.GetColor(dieIcon);
+			spriteRenderers[i].sprite = dieIcon != "Empty" ? IconManager.GetSprite(dieIcon) : null;
+			spriteRenderers[i].color = ColorManager.GetColor(dieIcon);
 		}
 	}
 
@@ -156,20 +156,18 @@ public class Die : MonoBehaviour
 
 	public string GetResult()
 	{
-		IOrderedEnumerable<GameObject> orderedEnumerable = from side in sides.ToArray()
+		IOrderedEnumerable<GameObject> orderedSides = from side in sides.ToArray()
 			orderby side.transform.position.z
 			select side;
-		GameObject gameObject = orderedEnumerable.First();
-		return gameObject.transform.name;
+		return orderedSides.First().transform.name;
 	}
 
 	public GameObject GetResultGameObject()
 	{
-		IOrderedEnumerable<GameObject> orderedEnumerable = from side in sides.ToArray()
+		IOrderedEnumerable<GameObject> orderedSides = from side in sides.ToArray()
 			orderby side.transform.position.z
 			select side;
-		GameObject result = orderedEnumerable.First();
-		return result;
+		return orderedSides.First();
 	}
 
 	public void ShowResultOnly(bool show)
@@ -187,11 +185,11 @@ public class Die : MonoBehaviour
 		if (show)
 		{
 			GameObject resultGameObject = GetResultGameObject();
-			foreach (Transform item in base.transform)
+			foreach (Transform child in transform)
 			{
-				if (item.gameObject != resultGameObject)
+				if (child.gameObject != resultGameObject)
 				{
-					item.GetComponent<SpriteRenderer>().enabled = false;
+					child.GetComponent<SpriteRenderer>().enabled = false;
 				}
 			}
 			if (!modifierDie)
@@ -206,22 +204,22 @@ public class Die : MonoBehaviour
 		}
 		else
 		{
-			foreach (Transform item2 in base.transform)
+			foreach (Transform child in transform)
 			{
-				item2.GetComponent<SpriteRenderer>().enabled = true;
+				child.GetComponent<SpriteRenderer>().enabled = true;
 			}
 		}
 	}
 
 	public static Die InstantiateModifierDie(GameObject prefab, Vector3 pos, string type)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(prefab, pos, Quaternion.identity) as GameObject;
-		gameObject.transform.Rotate(new Vector3(0f, 130f, 0f));
-		Die component = gameObject.GetComponent<Die>();
-		component.modifierDie = true;
-		component.rb.isKinematic = true;
-		component.SetSidesToType(type);
-		return component;
+		GameObject dieObject = UnityEngine.Object.Instantiate(prefab, pos, Quaternion.identity);
+		dieObject.transform.Rotate(new Vector3(0f, 130f, 0f));
+		Die die = dieObject.GetComponent<Die>();
+		die.modifierDie = true;
+		die.rb.isKinematic = true;
+		die.SetSidesToType(type);
+		return die;
 	}
 
 	public void SetSidesToType(string type)
@@ -229,16 +227,16 @@ public class Die : MonoBehaviour
 		for (int i = 0; i < 8; i++)
 		{
 			sides[i].transform.name = type;
-			sr[i].sprite = IconManager.GetSprite(type);
+			spriteRenderers[i].sprite = IconManager.GetSprite(type);
 		}
 	}
 
 	public void Destroy()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(destroyPrefab, base.transform.position, Quaternion.identity) as GameObject;
-		base.transform.DOScale(Vector3.zero, 0.5f).OnComplete(delegate
+		UnityEngine.Object.Instantiate(destroyPrefab, transform.position, Quaternion.identity);
+		transform.DOScale(Vector3.zero, 0.5f).OnComplete(delegate
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 		});
 	}
 
