@@ -439,11 +439,11 @@ public partial class DieRollView : MonoBehaviour
         
         BookCard[] books = FindObjectsOfType<BookCard>();
         
-        foreach (BookCard boo in books)
+        foreach (BookCard book in books)
         {
-            if (bookCard.owner.data.book.Equals(boo.data))
+            if (bookCard.owner.data.book.Equals(book.data))
             {
-                Destroy(boo.gameObject);
+                Destroy(book.gameObject);
             }
         }            
         

@@ -324,9 +324,9 @@ public partial class DieRollView : MonoBehaviour {
                     GameObject die = Instantiate(diePrefab, Vector3.zero, Quaternion.identity) as GameObject;
                     die.transform.position = new Vector3(die.transform.position.x, die.transform.position.y, undoDicePositions[i].z);
                     die.transform.rotation = undoDiceRotations[i];
-                    Die temp = die.GetComponent<Die>();
-                    temp.GetSidesFromCharacter(undoDice[i]);
-                    dice.Add(temp);
+                    Die restoredDie = die.GetComponent<Die>();
+                    restoredDie.GetSidesFromCharacter(undoDice[i]);
+                    dice.Add(restoredDie);
                 }
             }
 

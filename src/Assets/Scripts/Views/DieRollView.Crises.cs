@@ -116,14 +116,14 @@ public partial class DieRollView : MonoBehaviour
                     UI.instance.ToggleSidePanel();
                     break;
                 case "RemoveSearch":
-                    Location randomWithSearch = MapGenerator.locations.FirstOrDefault( l => l.crises.Contains(card.data));
-                    if(randomWithSearch != null)
+                    Location crisisLocation = MapGenerator.locations.FirstOrDefault( l => l.crises.Contains(card.data));
+                    if(crisisLocation != null)
                     {
-                        FocusOnLocation.instance.Focus(randomWithSearch);
+                        FocusOnLocation.instance.Focus(crisisLocation);
                         yield return new WaitForSeconds(1f);
-                        randomWithSearch.searches.Clear();
-                        Instantiate(randomWithSearch.firePrefab, randomWithSearch.transform.position, Quaternion.identity);
-                        foreach (Location l in randomWithSearch.neighbors)
+                        crisisLocation.searches.Clear();
+                        Instantiate(crisisLocation.firePrefab, crisisLocation.transform.position, Quaternion.identity);
+                        foreach (Location l in crisisLocation.neighbors)
                         {
                             Instantiate(l.firePrefab, l.transform.position, Quaternion.identity);
                             l.searches.Clear();
@@ -237,21 +237,21 @@ public partial class DieRollView : MonoBehaviour
             }
             else
             {
-                GameObject wordCrisisPrefab = Instantiate(uniqueCrisisPrefab);
-                wordCrisisPrefab.transform.SetParent(mapView);
-                wordCrisisPrefab.transform.localPosition = Vector3.zero;
-                wordCrisisPrefab.transform.localScale = Vector3.zero;
-                if (illustrationLink != null) wordCrisisPrefab.GetComponent<UniqueCrisisCard>().illustration.sprite = SpriteManager.GetSprite(illustrationLink);
-                wordCrisisPrefab.GetComponent<UniqueCrisisCard>().name.text = uniqueEffect;
-                GameObject paperCrisis = CreateUniqueCrisisPaper(uniqueEffect, uniqueName, uniqueText, wordCrisisPrefab.transform);
+                GameObject wordCrisis = Instantiate(uniqueCrisisPrefab);
+                wordCrisis.transform.SetParent(mapView);
+                wordCrisis.transform.localPosition = Vector3.zero;
+                wordCrisis.transform.localScale = Vector3.zero;
+                if (illustrationLink != null) wordCrisis.GetComponent<UniqueCrisisCard>().illustration.sprite = SpriteManager.GetSprite(illustrationLink);
+                wordCrisis.GetComponent<UniqueCrisisCard>().name.text = uniqueEffect;
+                GameObject paperCrisis = CreateUniqueCrisisPaper(uniqueEffect, uniqueName, uniqueText, wordCrisis.transform);
 
-                wordCrisisPrefab.transform.DOScale(Card.expandedScale, cardTweenTime);
-                yield return StartCoroutine(AnimateUniqueCrisisPaper(paperCrisis, true, wordCrisisPrefab));
+                wordCrisis.transform.DOScale(Card.expandedScale, cardTweenTime);
+                yield return StartCoroutine(AnimateUniqueCrisisPaper(paperCrisis, true, wordCrisis));
                 yield return TutorialManager.StartTutorial("new_unique_crisis");
-                yield return StartCoroutine(AnimateUniqueCrisisPaper(paperCrisis, false, wordCrisisPrefab));
-                wordCrisisPrefab.transform.DOScale(new Vector3(5f, 5f, 1f), cardTweenTime);
-                Image[] crisisImages = wordCrisisPrefab.GetComponentsInChildren<Image>();
-                Text[] crisisText = wordCrisisPrefab.GetComponentsInChildren<Text>();
+                yield return StartCoroutine(AnimateUniqueCrisisPaper(paperCrisis, false, wordCrisis));
+                wordCrisis.transform.DOScale(new Vector3(5f, 5f, 1f), cardTweenTime);
+                Image[] crisisImages = wordCrisis.GetComponentsInChildren<Image>();
+                Text[] crisisText = wordCrisis.GetComponentsInChildren<Text>();
                 Tween t = null;
                 foreach (Image i in crisisImages)
                 {
@@ -262,7 +262,7 @@ public partial class DieRollView : MonoBehaviour
                     i.DOFade(0, tweenTime);
                 }
                 yield return t.WaitForCompletion();
-                Destroy(wordCrisisPrefab);
+                Destroy(wordCrisis);
                 Destroy(paperCrisis);
                 GameProgress.crisisChance /= 2f;
             }

@@ -118,10 +118,10 @@ public partial class DieRollView : MonoBehaviour {
             
             //skill
             if (cd.skill != null) {
-                CharacterCard charsCard = (CharacterCard)Card.InstantiateCard(characterPrefab, helpPointBottom.position, modifiersBottom);
-                charsCard.owner = charCard;
-                charsCard.Init(cd, cd.skill);
-                modifierCards.Add(charsCard);
+                CharacterCard skillCard = (CharacterCard)Card.InstantiateCard(characterPrefab, helpPointBottom.position, modifiersBottom);
+                skillCard.owner = charCard;
+                skillCard.Init(cd, cd.skill);
+                modifierCards.Add(skillCard);
             }
         }
 
@@ -437,14 +437,14 @@ public partial class DieRollView : MonoBehaviour {
 
     void ArrangeCharactersOnBottom(float verticalOffset = 7f, float itemOffset = 0f) {
         int i = 0;
-        float diceSpace = middleDeckSpacing;
-        float x = (characterCards.Count / 2) * diceSpace;
+        float cardSpace = middleDeckSpacing;
+        float x = (characterCards.Count / 2) * cardSpace;
         if (characterCards.Count % 2 == 0) {
-            x -= diceSpace / 2;
+            x -= cardSpace / 2;
         }
 
         foreach (CharacterCard cc in characterCards) {
-            Vector3 pos = new Vector3(i * diceSpace - x, verticalOffset, cc.transform.position.z);
+            Vector3 pos = new Vector3(i * cardSpace - x, verticalOffset, cc.transform.position.z);
             cc.transform.DOLocalMove(pos, cardTweenTime);
             i++;
 

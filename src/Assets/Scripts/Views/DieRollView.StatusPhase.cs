@@ -12,7 +12,7 @@ public partial class DieRollView : MonoBehaviour
     {
         SupplyCard supplyFoodCard = null;
         SupplyCard supplyItemCard = null;
-        SupplyCard supplyChararacterCard = null;
+        SupplyCard supplyCharacterCard = null;
 
         if (hq.SupplyFood > 0 || hq.SupplyItems > 0 || hq.SupplyBooks > 0 || hq.SupplyCharacters > 0)
         {
@@ -37,10 +37,10 @@ public partial class DieRollView : MonoBehaviour
             }
             if (hq.SupplyCharacters > 0)
             {
-                supplyChararacterCard = Card.InstantiateCard(supplyPrefab, new Vector3(-1600, 0, 0), helpPointCenter) as SupplyCard;
-                supplyChararacterCard.Init("Character", hq.SupplyCharacters);
-                supplyChararacterCard.TitleText = "Characters";
-                supplyChararacterCard.transform.DOLocalMovePunch(new Vector3(-600, 0, 0), cardTweenTime, 0.0f);
+                supplyCharacterCard = Card.InstantiateCard(supplyPrefab, new Vector3(-1600, 0, 0), helpPointCenter) as SupplyCard;
+                supplyCharacterCard.Init("Character", hq.SupplyCharacters);
+                supplyCharacterCard.TitleText = "Characters";
+                supplyCharacterCard.transform.DOLocalMovePunch(new Vector3(-600, 0, 0), cardTweenTime, 0.0f);
             }
 
             yield return new WaitForSeconds(1);
@@ -57,18 +57,18 @@ public partial class DieRollView : MonoBehaviour
                 float chanceToHaveSkill = Mathf.Clamp(bonusChance + 5f * GameProgress.HQLevel, 0, 100);
                 if (GameProgress.skilledCharacters) chanceToHaveSkill = 100;
 
-                int newAmount = int.Parse(supplyChararacterCard.amountText.text);
+                int newAmount = int.Parse(supplyCharacterCard.amountText.text);
                 newAmount -= 1;
-                supplyChararacterCard.amountText.text = newAmount.ToString();
-                if (newAmount == 0) supplyChararacterCard.FadeOut(1);
+                supplyCharacterCard.amountText.text = newAmount.ToString();
+                if (newAmount == 0) supplyCharacterCard.FadeOut(1);
 
-                yield return StartCoroutine(GiveNewCharacter(chanceToHaveSkill, supplyChararacterCard.transform));
+                yield return StartCoroutine(GiveNewCharacter(chanceToHaveSkill, supplyCharacterCard.transform));
             }
             yield return helpPointCenter.DOLocalMove(Vector3.zero, cardTweenTime).WaitForCompletion();
             HideCharacters();
 
             ShowDiceOnCharacters(false);
-            if (supplyChararacterCard != null) Destroy(supplyChararacterCard.gameObject);
+            if (supplyCharacterCard != null) Destroy(supplyCharacterCard.gameObject);
             hq.SupplyCharacters = 0;
 
             for (int i = 0; i < hq.SupplyItems; i++)
@@ -225,7 +225,7 @@ public partial class DieRollView : MonoBehaviour
 
         var boonCards = FindObjectsOfType<DevelopmentCard>();
 
-        int foodCards = 0;
+        int food = 0;
         int chars = 0;
         int items = 0;
         int pop = 0;
@@ -233,7 +233,7 @@ public partial class DieRollView : MonoBehaviour
         {
             if (c.data.rewardType == "Food")
             {
-                foodCards += c.data.rewardAmount;
+                food += c.data.rewardAmount;
             }
             else if (c.data.rewardType == "Character")
             {
@@ -250,7 +250,7 @@ public partial class DieRollView : MonoBehaviour
         }
 
         hq.SupplyCharacters += chars;
-        hq.SupplyFood += foodCards;
+        hq.SupplyFood += food;
         hq.SupplyItems += items;
 
         foreach (Card c in searchedCards)
@@ -410,8 +410,8 @@ public partial class DieRollView : MonoBehaviour
                                 }));
                         }
 
-                        string os = HQ.scouting == 0 ? "scouting_0" : "scouting";
-                        yield return StartCoroutine(TutorialManager.StartTutorial(os));
+                        string tutorialName = HQ.scouting == 0 ? "scouting_0" : "scouting";
+                        yield return StartCoroutine(TutorialManager.StartTutorial(tutorialName));
 
 
                         if (seq != null)
@@ -509,7 +509,7 @@ public partial class DieRollView : MonoBehaviour
                     hq.SupplyBooks += newDev.rewardAmount;
                 }
 
-                float originalPopulationPerce = GameProgress.populationPercentage;
+                float originalPopulationPercentage = GameProgress.populationPercentage;
                 int populationAmount = ActiveFeatures.GetModifiedPopulation(newDev.populationAmount);
                 yield return hq.IncreaseHQPopulationAnimation(populationAmount).WaitForCompletion();
                 yield return card.transform.DOScale(Vector3.zero, cardTweenTime).WaitForCompletion();
