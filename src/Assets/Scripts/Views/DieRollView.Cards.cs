@@ -79,8 +79,7 @@ public partial class DieRollView : MonoBehaviour
 
     public List<Die> GetDice()
     {
-        var copyDice = new List<Die>(dice);
-        return copyDice;
+        return new List<Die>(dice);
     }
 
     private bool CardUsableInCurrentMode(bool explore, bool rest)

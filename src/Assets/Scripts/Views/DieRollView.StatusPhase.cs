@@ -376,12 +376,12 @@ public partial class DieRollView : MonoBehaviour
 
     IEnumerator ProcessCrisisCards()
     {
-        foreach (Crisis crisis in new System.Collections.Generic.List<Crisis>(HQ.deferredCrises))
+        foreach (Crisis crisis in new List<Crisis>(HQ.deferredCrises))
         {
             crisis.countdown -= 1;
         }
         CrisisCard[] cards = FindObjectsOfType<CrisisCard>();
-        System.Collections.Generic.List<CrisisCard> removed = new System.Collections.Generic.List<CrisisCard>();
+        List<CrisisCard> removed = new List<CrisisCard>();
         if (cards.Length > 0)
         {
             foreach (CrisisCard crisisCard in cards)
