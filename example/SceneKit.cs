@@ -233,8 +233,8 @@ public static class SceneKit
 	{
 		var cm = Add<ColorManager>("ColorManager", parent);
 		foreach (var (f, col) in new[] { ("production", new Color(0.9f, 0.6f, 0.1f)), ("life", new Color(0.2f, 0.7f, 0.3f)), ("learning", new Color(0.2f, 0.4f, 0.9f)), ("combat", new Color(0.8f, 0.1f, 0.1f)), ("food", new Color(0.9f, 0.8f, 0.2f)), ("injury", new Color(0.5f, 0f, 0.5f)) })
-			foreach (var pre in new[] { "", "qlorBlind" }) { Set(cm, pre + f, col); if (f != "injury") Set(cm, pre + f + "Die", col); }
-		cm.defaultColor = cm.qlorBlinddefaultColor = Color.white;
+			foreach (var name in new[] { f, "colourBlind" + char.ToUpper(f[0]) + f[1..] }) { Set(cm, name, col); if (f != "injury") Set(cm, name + "Die", col); }
+		cm.defaultColor = cm.colourBlindDefaultColor = Color.white;
 		return cm;
 	}
 

@@ -16,18 +16,18 @@ public class ColorManager : MonoBehaviour
     public Color learningDie;
     public Color combatDie;
     public Color foodDie;
-    public Color qlorBlindproduction;
-    public Color qlorBlindlife;
-    public Color qlorBlindlearning;
-    public Color qlorBlindcombat;
-    public Color qlorBlindfood;
-    public Color qlorBlindinjury;
-    public Color qlorBlinddefaultColor;
-    public Color qlorBlindproductionDie;
-    public Color qlorBlindlifeDie;
-    public Color qlorBlindlearningDie;
-    public Color qlorBlindcombatDie;
-    public Color qlorBlindfoodDie;
+    public Color colourBlindProduction;
+    public Color colourBlindLife;
+    public Color colourBlindLearning;
+    public Color colourBlindCombat;
+    public Color colourBlindFood;
+    public Color colourBlindInjury;
+    public Color colourBlindDefaultColor;
+    public Color colourBlindProductionDie;
+    public Color colourBlindLifeDie;
+    public Color colourBlindLearningDie;
+    public Color colourBlindCombatDie;
+    public Color colourBlindFoodDie;
     private bool colourBlind;
 
     public Dictionary<string, Color> colors;
@@ -37,17 +37,17 @@ public class ColorManager : MonoBehaviour
         instance = this;
         colors = new Dictionary<string, Color>();
         colourBlind = (PlayerPrefs.GetInt("colourblind") == 1) ? true : false;
-        colors.Add("Production", colourBlind == false ? production : qlorBlindproduction);
-        colors.Add("Life", colourBlind == false ? life : qlorBlindlife);
-        colors.Add("Learning", colourBlind == false ? learning : qlorBlindlearning);
-        colors.Add("Combat", colourBlind == false ? combat : qlorBlindcombat);
-        colors.Add("Food", colourBlind == false ? food : qlorBlindfood);
-        colors.Add("Injury", colourBlind == false ? injury : qlorBlindinjury);
-        colors.Add("ProductionDie", colourBlind == false ? productionDie : qlorBlindproductionDie);
-        colors.Add("LifeDie", colourBlind == false ? lifeDie : qlorBlindlifeDie);
-        colors.Add("LearningDie", colourBlind == false ? learningDie : qlorBlindlearningDie);
-        colors.Add("CombatDie", colourBlind == false ? combatDie : qlorBlindcombatDie);
-        colors.Add("FoodDie", colourBlind == false ? foodDie : qlorBlindfoodDie);
+        colors.Add("Production", colourBlind == false ? production : colourBlindProduction);
+        colors.Add("Life", colourBlind == false ? life : colourBlindLife);
+        colors.Add("Learning", colourBlind == false ? learning : colourBlindLearning);
+        colors.Add("Combat", colourBlind == false ? combat : colourBlindCombat);
+        colors.Add("Food", colourBlind == false ? food : colourBlindFood);
+        colors.Add("Injury", colourBlind == false ? injury : colourBlindInjury);
+        colors.Add("ProductionDie", colourBlind == false ? productionDie : colourBlindProductionDie);
+        colors.Add("LifeDie", colourBlind == false ? lifeDie : colourBlindLifeDie);
+        colors.Add("LearningDie", colourBlind == false ? learningDie : colourBlindLearningDie);
+        colors.Add("CombatDie", colourBlind == false ? combatDie : colourBlindCombatDie);
+        colors.Add("FoodDie", colourBlind == false ? foodDie : colourBlindFoodDie);
     }
 
     public static Color GetColor(string type)
@@ -72,16 +72,16 @@ public class ColorManager : MonoBehaviour
     {
         instance = this;
         colors.Clear();
-        colors.Add("Production", enabled == false ? production : qlorBlindproduction);
-        colors.Add("Life", enabled == false ? life : qlorBlindlife);
-        colors.Add("Learning", enabled == false ? learning : qlorBlindlearning);
-        colors.Add("Combat", enabled == false ? combat : qlorBlindcombat);
-        colors.Add("Food", enabled == false ? food : qlorBlindfood);
-        colors.Add("Injury", enabled == false ? injury : qlorBlindinjury);
-        colors.Add("ProductionDie", enabled == false ? productionDie : qlorBlindproductionDie);
-        colors.Add("LifeDie", enabled == false ? lifeDie : qlorBlindlifeDie);
-        colors.Add("LearningDie", enabled == false ? learningDie : qlorBlindlearningDie);
-        colors.Add("CombatDie", enabled == false ? combatDie : qlorBlindcombatDie);
-        colors.Add("FoodDie", enabled == false ? foodDie : qlorBlindfoodDie);
+        colors.Add("Production", enabled == false ? production : colourBlindProduction);
+        colors.Add("Life", enabled == false ? life : colourBlindLife);
+        colors.Add("Learning", enabled == false ? learning : colourBlindLearning);
+        colors.Add("Combat", enabled == false ? combat : colourBlindCombat);
+        colors.Add("Food", enabled == false ? food : colourBlindFood);
+        colors.Add("Injury", enabled == false ? injury : colourBlindInjury);
+        colors.Add("ProductionDie", enabled == false ? productionDie : colourBlindProductionDie);
+        colors.Add("LifeDie", enabled == false ? lifeDie : colourBlindLifeDie);
+        colors.Add("LearningDie", enabled == false ? learningDie : colourBlindLearningDie);
+        colors.Add("CombatDie", enabled == false ? combatDie : colourBlindCombatDie);
+        colors.Add("FoodDie", enabled == false ? foodDie : colourBlindFoodDie);
     }
 }

@@ -6,7 +6,7 @@ public class CrisisCard : ActionCard
 {
 	public Crisis data;
 	public Text negativeAmountText;
-	public bool IntshowProjectCountdown;
+	public bool showProjectCountdown;
 
 	public static System.Collections.IEnumerator HandleCrisis(CrisisCard card)
 	{

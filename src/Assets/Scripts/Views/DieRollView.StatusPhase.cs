@@ -580,7 +580,7 @@ public partial class DieRollView : MonoBehaviour
 
             }
             CrisisCard card = Card.InstantiateCard(trigger.crisisPrefab, Vector3.zero, helpPointCenter) as CrisisCard;
-            card.IntshowProjectCountdown = true;            
+            card.showProjectCountdown = true;            
             HQ.scoutedCrisis.Add(card);
             SFX.Play("drawing_a_crisis");
             if (HQ.scouting > 0)
