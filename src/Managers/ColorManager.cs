@@ -36,7 +36,7 @@ public class ColorManager : MonoBehaviour
     {
         instance = this;
         colors = new Dictionary<string, Color>();
-        colourBlind = (PlayerPrefs.GetInt("colourblind") == 1) ? true : false;
+        colourBlind = PlayerPrefs.GetInt("colourblind") == 1;
         colors.Add("Production", colourBlind == false ? production : colourBlindProduction);
         colors.Add("Life", colourBlind == false ? life : colourBlindLife);
         colors.Add("Learning", colourBlind == false ? learning : colourBlindLearning);

@@ -73,7 +73,7 @@ public class DevelopmentCard : Card
 	public void Init(Quest quest)
 	{
 		Development dev = new Development();
-		dev.Init(quest.developmentType == "OneShot" ? true : false);
+		dev.Init(quest.developmentType == "OneShot");
 		dev.type = quest.developmentType;
 		dev.countdown = quest.rewardCountdown;
 		dev.maxCountdown = quest.rewardCountdown;

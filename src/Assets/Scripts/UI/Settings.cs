@@ -45,8 +45,8 @@ public class Settings : MonoBehaviour {
             languageDropdown.GetComponent<LanguageSelection>().Init(PlayerPrefs.GetString("languageCode"));
         }
 
-		colourBlindToggle.isOn = PlayerPrefs.GetInt("colourblind") == 1 ? true : false;
-		tutorialToggle.isOn = PlayerPrefs.GetInt("tutorial", 1) == 1 ? true : false;
+		colourBlindToggle.isOn = PlayerPrefs.GetInt("colourblind") == 1;
+		tutorialToggle.isOn = PlayerPrefs.GetInt("tutorial", 1) == 1;
 
 		UpdateVolume();
 	}

@@ -414,7 +414,7 @@ public partial class DieRollView : MonoBehaviour
 
         SFX.Play("book_giving_a_skill");
 
-        GameObject particleGo = Instantiate(skillSmokePrefab, owner.transform.position, Quaternion.identity) as GameObject;
+        GameObject particleGo = Instantiate(skillSmokePrefab, owner.transform.position, Quaternion.identity);
 
         bookCard.owner.data.skill = bookCard.data.skill;
         var newOwnerCard = Card.InstantiateCard(characterPrefab, owner.transform.position, helpPointCenter) as CharacterCard;
@@ -497,9 +497,9 @@ public partial class DieRollView : MonoBehaviour
 
             yield return seq.WaitForCompletion();
 
-            GameObject hitParticle = Instantiate(damageParticlePrefab, character.transform.position, Quaternion.identity) as GameObject;
+            GameObject hitParticle = Instantiate(damageParticlePrefab, character.transform.position, Quaternion.identity);
 
-            GameObject cardBack = GameObject.Instantiate(cardBackPrefab) as GameObject;
+            GameObject cardBack = GameObject.Instantiate(cardBackPrefab);
             cardBack.transform.SetParent(helpPointCenter);
             cardBack.transform.localScale = new Vector3(0, 1, 1);
             cardBack.transform.position = character.transform.position;
@@ -523,7 +523,7 @@ public partial class DieRollView : MonoBehaviour
         }
         else
         {
-            GameObject hitParticle = Instantiate(damageParticlePrefab, character.transform.position, Quaternion.identity) as GameObject;
+            GameObject hitParticle = Instantiate(damageParticlePrefab, character.transform.position, Quaternion.identity);
             yield return character.transform.DOShakePosition(cardTweenTime, shakeStrength, 10, 90, false).WaitForCompletion();
         }
 

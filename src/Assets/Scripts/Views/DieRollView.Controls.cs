@@ -321,7 +321,7 @@ public partial class DieRollView : MonoBehaviour {
                 for (int i = 0; i < undoDice.Count; i++)
                 {
                     Debug.Log("Creating undo dice");
-                    GameObject die = Instantiate(diePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject die = Instantiate(diePrefab, Vector3.zero, Quaternion.identity);
                     die.transform.position = new Vector3(die.transform.position.x, die.transform.position.y, undoDicePositions[i].z);
                     die.transform.rotation = undoDiceRotations[i];
                     Die restoredDie = die.GetComponent<Die>();
@@ -469,7 +469,7 @@ public partial class DieRollView : MonoBehaviour {
                     {
                         if (tc.data.name.Contains("Rat") || tc.data.name.Contains("rat"))
                         {
-                            GameObject hitParticle = Instantiate(damageParticlePrefab, tc.transform.position, Quaternion.identity) as GameObject;
+                            GameObject hitParticle = Instantiate(damageParticlePrefab, tc.transform.position, Quaternion.identity);
                             SFX.Play("hit_rat", 1f);
                         }
                         else

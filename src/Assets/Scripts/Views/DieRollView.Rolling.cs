@@ -324,7 +324,7 @@ public partial class DieRollView : MonoBehaviour {
                 Transform randomChildPos = spawns[Random.Range(0, spawns.Count)];
                 spawns.Remove(randomChildPos);
 
-                GameObject go = Instantiate(diePrefab, randomChildPos.position, Quaternion.identity) as GameObject;
+                GameObject go = Instantiate(diePrefab, randomChildPos.position, Quaternion.identity);
 
                 ThrowADie(go);
 

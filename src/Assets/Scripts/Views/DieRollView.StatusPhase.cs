@@ -614,7 +614,7 @@ public partial class DieRollView : MonoBehaviour
 
     GameObject CreateUniqueCrisisPaper(string name, string description, string explanation, Transform parent)
     {
-        GameObject card = Instantiate(uniqueCrisisPaperPrefab) as GameObject;
+        GameObject card = Instantiate(uniqueCrisisPaperPrefab);
         card.transform.SetParent(parent);
         card.transform.SetAsFirstSibling();
         card.transform.localPosition = Vector3.zero;
