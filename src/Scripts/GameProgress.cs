@@ -60,6 +60,7 @@ public static class GameProgress
 
 
     static float[] seasonThreatMultiplier = {0.8f, 1f, 0.7f, 0.6f};
+    static readonly float[] normalSeasonThreatMultiplier = (float[])seasonThreatMultiplier.Clone();
 
     public static bool hqLeveledUp;
 
@@ -159,6 +160,7 @@ public static class GameProgress
         xp = new XP();
         XP.instance = xp;
 
+        normalSeasonThreatMultiplier.CopyTo(seasonThreatMultiplier, 0);
         if(ActiveFeatures.GetFeatureState(ActiveFeature.BountifulFields_Drawback))
         {
             seasonThreatMultiplier[0] = 1f;

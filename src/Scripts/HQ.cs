@@ -84,17 +84,17 @@ public class HQ : MonoBehaviour {
     }
 
     public int PopulationTextAnimation {
-        get { return int.Parse(popPercentage.text); }
+        get { return int.Parse(popPercentage.text.TrimEnd(' ', '%')); }
         set { popPercentage.text = value.ToString() + " %"; }
     }
 
     public int DrawTextAnimation {
-        get { return int.Parse(devDrawChance.text); }
+        get { return int.Parse(devDrawChance.text.TrimEnd(' ', '%')); }
         set { devDrawChance.text = value.ToString() + " %"; }
     }
 
     public int BoonTextAnimation {
-        get { return int.Parse(devBoonChance.text); }
+        get { return int.Parse(devBoonChance.text.TrimEnd(' ', '%')); }
         set { devBoonChance.text = value.ToString() + " %"; }
     }
 

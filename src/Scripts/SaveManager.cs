@@ -15,7 +15,7 @@ public class SaveManager : MonoBehaviour
             Save(true);
         }
         
-        if(Input.GetKeyDown(KeyCode.F9))
+        if(Input.GetKeyDown(KeyCode.F9) && File.Exists("manualSave.xml"))
         {
 
             ConnectionLine[] lines = FindObjectsOfType(typeof(ConnectionLine)) as ConnectionLine[];

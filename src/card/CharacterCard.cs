@@ -63,7 +63,7 @@ public class CharacterCard : ModifierCard
 	{
 		if (enabled)
 		{
-			dieParent.localPosition = new Vector3(0, dieOffsetYDRV, 0);
+			dieParent.localPosition = new Vector3(0, partyView ? dieOffsetYParty : dieOffsetYDRV, 0);
 		}
 
 		die1.gameObject.SetActive(enabled);
@@ -113,7 +113,7 @@ public class CharacterCard : ModifierCard
 		to.data.book = from.data.book;
 		to.data.modifier = from.data.modifier;
 
-		foreach(Transform child in from.inventory)
+		foreach(Transform child in from.inventory.Cast<Transform>().ToList())
 		{
 			if(child.GetComponent<InjuryCard>() == null)
 			{

@@ -10,9 +10,11 @@ public class PanelJobsTests : PlayTest
 	{
 		var ui = UI.instance;
 		Assert.Equal(GameProgress.food.ToString(), ui.foodText.text);
+		((GameObject)SceneKit.Get(ui.partyInspector, "characterPrefab")).GetComponent<CharacterCard>().dieOffsetYParty = 40f;
 		Do("click Button-Party");
 		Assert.True(ui.partyInspector.gameObject.activeSelf);
 		Assert.Equal(new[] { "Alice" }, ui.partyInspector.GetComponentsInChildren<CharacterCard>().Select(c => c.TitleText).Distinct());
+		Assert.Equal(40f, ui.partyInspector.GetComponentInChildren<CharacterCard>().dieParent.localPosition.y);
 		Do("click Button-Party");
 		Assert.False(ui.partyInspector.gameObject.activeSelf);
 

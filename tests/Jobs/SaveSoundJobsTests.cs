@@ -25,6 +25,11 @@ public class SaveSoundJobsTests : JobTest
 		Assert.Equal(map, Map());
 		Assert.Equal(MapGenerator.locations.Sum(l => l.neighbors.Count) / 2, Object.FindObjectsOfType<ConnectionLine>().Length);
 		Assert.Equal((8, 1, "Alice"), (GameProgress.food, GameProgress.currentTurn, PartyManager.allCharacterCards.Single().name));
+
+		// with no manual save to load, F9 leaves the map as it is
+		Do("key F9");
+		Player.Run(1f);
+		Assert.Equal(map, Map());
 	}
 
 	[Fact]

@@ -48,6 +48,21 @@ public class MapRulesTests : RulesTest
 				Assert.False(a != b && Cross(a.start, a.end, b.start, b.end), $"{a.start}-{a.end} crosses {b.start}-{b.end}");
 	}
 
+	[Fact]
+	public void NoRoadJoinsALocationWhoseRoadsMeetItTooSharply()
+	{
+		var map = new GameObject("Map").transform;
+		new GameObject("Lines").transform.SetParent(map);
+		var prefab = LocationPrefab();
+		Location At(float x, float y) => UnityEngine.Object.Instantiate(prefab, new Vector3(x, y), Quaternion.identity).GetComponent<Location>();
+		Location lone = At(4, 1), near = At(0, 0), far = At(10, 0);
+		near.AddNeighbor(far);
+		var other = Make<Region>("East", r => r.locations = new List<Location> { near, far }, map);
+		var region = Make<Region>("North", r => { r.locations = new List<Location> { lone }; r.connectedRegions = new List<Region> { other }; }, map);
+		region.Generate();
+		Assert.Empty(lone.neighbors);
+	}
+
 	// Proper crossing in the map's x-y plane; roads meeting at a location don't count.
 	static bool Cross(Vector3 p, Vector3 q, Vector3 r, Vector3 s)
 	{

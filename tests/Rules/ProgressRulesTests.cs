@@ -10,6 +10,10 @@ public class ProgressRulesTests : RulesTest
 	[Fact]
 	public void SeasonsChangeAtTheirLength()
 	{
+		// a game with Bountiful Fields before this one leaves the seasons' threat multipliers as they were
+		ActiveFeatures.featureStates[ActiveFeature.BountifulFields_Drawback] = true;
+		GameProgress.Init();
+		ActiveFeatures.featureStates.Clear();
 		World();
 		locs[1].baseThreatChance = 10f;
 		GameProgress.AdvanceTurn();

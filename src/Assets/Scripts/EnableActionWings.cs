@@ -7,7 +7,7 @@ public class EnableActionWings : MonoBehaviour
     [SerializeField] private Transform restWing;
     
     [SerializeField] private float xValue;
-    [SerializeField, Range(0f, 2f)] private int duration;
+    [SerializeField, Range(0f, 2f)] private float duration;
 
     private static EnableActionWings currentActionWings;
 

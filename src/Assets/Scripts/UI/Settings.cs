@@ -65,7 +65,7 @@ public class Settings : MonoBehaviour {
 	}
 
 	public void UpdateVolumeFromPrefs(){
-		mixer.SetFloat("MusicVolume", PlayerPrefs.GetFloat("musicVolume"));
+		mixer.SetFloat("MusicVolume", PlayerPrefs.GetFloat("musicVolume", -9));
 		mixer.SetFloat("SFXVolume", PlayerPrefs.GetFloat("sfxVolume"));
 
 		if(PlayerPrefs.GetFloat("musicVolume") <= muteThreshold){

@@ -94,7 +94,7 @@ public partial class DieRollView : MonoBehaviour
         {
             var t = card.transform;
             t.SetParent(helpPointCenter);
-            t.DOLocalMove(new Vector3(middleDeckSpacing * -index, t.parent.position.y, t.parent.position.z),
+            t.DOLocalMove(new Vector3(middleDeckSpacing * -index, 0, 0),
                 cardTweenTime);
             t.DOScale(Card.normalScale, cardTweenTime);
             index++;

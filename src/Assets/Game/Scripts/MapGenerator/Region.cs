@@ -142,7 +142,7 @@ public class Region : MonoBehaviour
             }
         }
 
-        return result;
+        return result && reverse;
     }
 
     List<Location> GetSortedTargets(Location location)
