@@ -103,6 +103,7 @@ public class HQ : MonoBehaviour {
 
         SupplyCharacters = saveHQ.supplyCharacters;
         SupplyItems = saveHQ.supplyItems;
+        SupplyBooks = saveHQ.supplyBooks;
         SupplyFood = saveHQ.supplyFood;
         developments = saveHQ.developments;
 
@@ -123,6 +124,7 @@ public class HQ : MonoBehaviour {
         saveHQ.cityName = cityName;
         saveHQ.supplyCharacters = supplyCharacters;
         saveHQ.supplyItems = supplyItems;
+        saveHQ.supplyBooks = supplyBooks;
         saveHQ.supplyFood = supplyFood;
         saveHQ.developments = developments;
 

@@ -95,6 +95,7 @@ public class SaveHQ
 
     public int supplyCharacters {get; set;}
     public int supplyItems {get; set;}
+    public int supplyBooks {get; set;}
     public int supplyFood {get; set;}
 
     public int locationID {get; set;}

@@ -13,6 +13,7 @@ public class SaveRulesTests : RulesTest
 		HQ.location = locs[2];
 		LocationMouseEvents.currentLocation = locs[1];
 		GameProgress.currentTurn = 9;
+		HQ.instance.SupplyBooks = 2;
 		locs[3].threats.Add(new Threat());
 		SaveManager.Save();
 		locs.ForEach(l => Object.Destroy(l.gameObject));
@@ -21,6 +22,7 @@ public class SaveRulesTests : RulesTest
 		EngineHost.Step();
 		GameProgress.Init();
 		HQ.location = null;
+		HQ.instance.SupplyBooks = 0;
 		PartyManager.allCharacterCards.Clear();
 
 		saveManager.Load();
@@ -32,7 +34,7 @@ public class SaveRulesTests : RulesTest
 		Assert.Equal(new[] { 1, 2, 2, 2, 1 }, loaded.Select(l => l.neighbors.Count));
 		Assert.Equal(4, MapGenerator.FindLines().Length);
 		Assert.Single(loaded[3].threats);
-		Assert.Equal((2, 1, 9), (HQ.location.saveID, LocationMouseEvents.currentLocation.saveID, GameProgress.currentTurn));
+		Assert.Equal((2, 1, 9, 2), (HQ.location.saveID, LocationMouseEvents.currentLocation.saveID, GameProgress.currentTurn, HQ.instance.SupplyBooks));
 		Assert.Equal("Ada", PartyManager.allCharacterCards.Single(c => c.mainCharacter).name);
 	}
 
